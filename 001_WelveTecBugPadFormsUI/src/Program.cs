@@ -1,0 +1,24 @@
+using System;
+using System.Windows.Forms;
+
+namespace WelveTec.BugPadFormsUI
+{
+	/// <summary>
+	/// Starts the program: the login dialog first, then the main window once a connection is made.
+	/// </summary>
+	public sealed class Program
+	{
+		private Program()
+		{
+		}
+
+		[STAThread]
+		public static void Main()
+		{
+			if (LoginForm.Login())
+			{
+				Application.Run(new BugPadMainForm());
+			}
+		}
+	}
+}
