@@ -16,10 +16,7 @@ using System.Data.SqlClient;
 using System.Drawing;
 using System.Windows.Forms;
 
-using WelveTec.DataUtil;
-using WelveTec.Validation.EnvalidateUI;
 
-using WelveTec.BugPadFormsUI.BugPadDataSchemaTableAdapters;
 
 namespace WelveTec.BugPadFormsUI {
     /// <summary>

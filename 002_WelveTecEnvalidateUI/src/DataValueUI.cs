@@ -3,14 +3,8 @@ using System.Collections;
 using System.Drawing;
 using System.Windows.Forms;
 using WelveTec.Utilities;
-using WelveTec.Utilities.Collections;
 using WelveTec.Envalidate;
-using WelveTec.Envalidate.Entities;
-using WelveTec.Envalidate.Values;
-using WelveTec.Envalidate.Comparison;
 using WelveTec.Envalidate.AggregateFunctions;
-using WelveTec.Envalidate.DataSources;
-using WelveTec.Envalidate.UI.ExpressionBuilding;
 using WelveTec.Envalidate.UI.DisplayInfo;
 using WelveTec.Envalidate.UI.EntityMenu;
 

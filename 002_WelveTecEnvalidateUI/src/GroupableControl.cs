@@ -421,7 +421,7 @@ namespace WelveTec.Envalidate.UI
 			}
 
 			//unselect all controls
-			UnselectControls(GetRoot());
+			UnselectControls((Control)GetRoot());
 
 			if(ActiveSelectableControl!=null && ActiveSelectableControl !=this)
 			{
@@ -1546,7 +1546,7 @@ namespace WelveTec.Envalidate.UI
 				if((MouseButtons & MouseButtons.Right) != MouseButtons.Right)
 				{
 					//unselect all controls
-					UnselectControls(GetRoot());
+					UnselectControls((Control)GetRoot());
 				}
 			}
 		}

@@ -15,8 +15,6 @@ using System.Reflection;
 using System.Text;
 using System.Collections;
 using System.Collections.Specialized;
-using WelveTec.Utilities.Data;
-using WelveTec.Envalidate.Utilities.Expressions.Values;
 using WelveTec.Utilities;
 using WelveTec.Envalidate.AggregateFunctions;
 using WelveTec.Envalidate.UI;

@@ -1,6 +1,5 @@
 using System;
 using System.Collections;
-using WelveTec.Utilities.Collections;
 
 namespace WelveTec.Envalidate.UI.EntityMenu
 {
