@@ -166,8 +166,8 @@ namespace System.Data.SqlServerCe
 			}
 			string text = SqlCeTranslator.Translate( CommandText ?? "" );
 			SqliteCommand inner = Connection.Inner.CreateCommand();
-			// Mono.Data.Sqlite rejects blank text, which script pieces can be; a comment runs as nothing.
-			inner.CommandText = text.Trim().Length == 0 ? "--" : text;
+			// Script pieces can be blank, which Mono.Data.Sqlite rejects: they run as a query without rows.
+			inner.CommandText = text.Length == 0 ? "SELECT NULL WHERE 0" : text;
 			if ( Transaction != null )
 			{
 				inner.Transaction = Transaction.Inner;

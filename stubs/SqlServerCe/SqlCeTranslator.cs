@@ -54,11 +54,16 @@ namespace System.Data.SqlServerCe
 		};
 
 		/// <summary>
-		/// Returns the SQLite text for a T-SQL text of one or more statements.
+		/// Returns the SQLite text for a T-SQL text of one or more statements; an empty string when the
+		/// text holds nothing but white space and comments.
 		/// </summary>
 		public static string Translate( string sql )
 		{
 			List<Token> tokens = Tokenize( sql );
+			if ( tokens.TrueForAll( t => t.Kind == Kind.Space ) )
+			{
+				return "";
+			}
 			Literals( tokens );
 			Top( tokens );
 			Operators( tokens );
