@@ -173,71 +173,113 @@ namespace System.Data.SqlServerCe
 			return _inner.IsDBNull( ordinal );
 		}
 
+		/// <summary>
+		/// Gets a column's value as a Boolean.
+		/// </summary>
 		public override bool GetBoolean( int ordinal )
 		{
 			return Convert.ToBoolean( GetValue( ordinal ) );
 		}
 
+		/// <summary>
+		/// Gets a column's value as a Byte.
+		/// </summary>
 		public override byte GetByte( int ordinal )
 		{
 			return Convert.ToByte( GetValue( ordinal ) );
 		}
 
+		/// <summary>
+		/// Copies bytes of a binary column into a buffer.
+		/// </summary>
 		public override long GetBytes( int ordinal, long dataOffset, byte[] buffer, int bufferOffset, int length )
 		{
 			return _inner.GetBytes( ordinal, dataOffset, buffer, bufferOffset, length );
 		}
 
+		/// <summary>
+		/// Gets a column's value as a Char.
+		/// </summary>
 		public override char GetChar( int ordinal )
 		{
 			return _inner.GetChar( ordinal );
 		}
 
+		/// <summary>
+		/// Copies characters of a text column into a buffer.
+		/// </summary>
 		public override long GetChars( int ordinal, long dataOffset, char[] buffer, int bufferOffset, int length )
 		{
 			return _inner.GetChars( ordinal, dataOffset, buffer, bufferOffset, length );
 		}
 
+		/// <summary>
+		/// Gets a column's value as a DateTime.
+		/// </summary>
 		public override DateTime GetDateTime( int ordinal )
 		{
 			return (DateTime) GetValue( ordinal );
 		}
 
+		/// <summary>
+		/// Gets a column's value as a Decimal.
+		/// </summary>
 		public override decimal GetDecimal( int ordinal )
 		{
 			return Convert.ToDecimal( GetValue( ordinal ) );
 		}
 
+		/// <summary>
+		/// Gets a column's value as a Double.
+		/// </summary>
 		public override double GetDouble( int ordinal )
 		{
 			return Convert.ToDouble( GetValue( ordinal ) );
 		}
 
+		/// <summary>
+		/// Gets a column's value as a Single.
+		/// </summary>
 		public override float GetFloat( int ordinal )
 		{
 			return Convert.ToSingle( GetValue( ordinal ) );
 		}
 
+		/// <summary>
+		/// Gets a column's value as a Guid.
+		/// </summary>
 		public override Guid GetGuid( int ordinal )
 		{
 			return _inner.GetGuid( ordinal );
 		}
 
+		/// <summary>
+		/// Gets a column's value as an Int16.
+		/// </summary>
 		public override short GetInt16( int ordinal )
 		{
 			return Convert.ToInt16( GetValue( ordinal ) );
 		}
 
+		/// <summary>
+		/// Gets a column's value as an Int32.
+		/// </summary>
 		public override int GetInt32( int ordinal )
 		{
 			return Convert.ToInt32( GetValue( ordinal ) );
 		}
 
+		/// <summary>
+		/// Gets a column's value as an Int64.
+		/// </summary>
 		public override long GetInt64( int ordinal )
 		{
 			return Convert.ToInt64( GetValue( ordinal ) );
 		}
 
+		/// <summary>
+		/// Gets a column's value as a String.
+		/// </summary>
 		public override string GetString( int ordinal )
 		{
 			return _inner.GetString( ordinal );
