@@ -2,8 +2,10 @@
 // translated by SqlCeTranslator and run by SQLite, with Guid and DateTime parameters bound in the
 // canonical text forms the translator also gives literals.
 using System;
+using System.Collections.Generic;
 using System.Data;
 using System.Data.Common;
+using System.Text.RegularExpressions;
 using Mono.Data.Sqlite;
 
 namespace System.Data.SqlServerCe
@@ -164,8 +166,8 @@ namespace System.Data.SqlServerCe
 			{
 				throw new InvalidOperationException( "The command needs an open connection." );
 			}
-			string text = SqlCeTranslator.Translate( CommandText ?? "" );
 			SqliteCommand inner = Connection.Inner.CreateCommand();
+			string text = SqlCeTranslator.Translate( CommandText ?? "", BitColumns( inner ) );
 			// Script pieces can be blank, which Mono.Data.Sqlite rejects: they run as a query without rows.
 			inner.CommandText = text.Length == 0 ? "SELECT NULL WHERE 0" : text;
 			if ( Transaction != null )
@@ -177,6 +179,27 @@ namespace System.Data.SqlServerCe
 				inner.Parameters.Add( new SqliteParameter( parameter.ParameterName, SqlCeFunctions.ToStored( parameter.Value ) ) );
 			}
 			return inner;
+		}
+
+		/// <summary>
+		/// The names of the database's bit columns, looked up only when the text holds a 'True' or
+		/// 'False' literal that may be compared with one.
+		/// </summary>
+		private HashSet<string> BitColumns( SqliteCommand inner )
+		{
+			HashSet<string> names = new HashSet<string>( StringComparer.OrdinalIgnoreCase );
+			if ( Regex.IsMatch( CommandText ?? "", "'(True|False)'" ) )
+			{
+				inner.CommandText = "SELECT p.name FROM sqlite_master m, pragma_table_info( m.name ) p WHERE m.type = 'table' AND p.type LIKE '%bit%'";
+				using ( SqliteDataReader reader = SqlCeConnection.Run( () => inner.ExecuteReader() ) )
+				{
+					while ( reader.Read() )
+					{
+						names.Add( reader.GetString( 0 ) );
+					}
+				}
+			}
+			return names;
 		}
 	}
 }

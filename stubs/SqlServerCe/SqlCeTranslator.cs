@@ -13,7 +13,8 @@ namespace System.Data.SqlServerCe
 	/// Translates T-SQL text into SQLite text.
 	/// </summary>
 	/// <remarks>
-	/// N'' literals lose their prefix; Guid-shaped literals become lower-case text without braces and
+	/// N'' literals lose their prefix; 'True' and 'False' compared with a bit column become 1 and 0;
+	/// Guid-shaped literals become lower-case text without braces and
 	/// date-shaped literals the canonical stored form, as parameters are stored; a dbo. schema prefix
 	/// is dropped; SELECT TOP n becomes LIMIT n at the end of its query; the binary +, - and ^
 	/// operators become calls of functions that give them their T-SQL meaning on strings and dates;
@@ -59,12 +60,21 @@ namespace System.Data.SqlServerCe
 		/// </summary>
 		public static string Translate( string sql )
 		{
+			return Translate( sql, null );
+		}
+
+		/// <summary>
+		/// Returns the SQLite text for a T-SQL text, where the literals 'True' and 'False' compared
+		/// with one of the named bit columns become 1 and 0, as SQL Server converts them.
+		/// </summary>
+		public static string Translate( string sql, ICollection<string> bitColumns )
+		{
 			List<Token> tokens = Tokenize( sql );
 			if ( tokens.TrueForAll( t => t.Kind == Kind.Space ) )
 			{
 				return "";
 			}
-			Literals( tokens );
+			Literals( tokens, bitColumns );
 			Top( tokens );
 			Operators( tokens );
 			CreateTable( tokens );
@@ -149,7 +159,7 @@ namespace System.Data.SqlServerCe
 		/// <summary>
 		/// Drops N prefixes and dbo. prefixes, and gives Guid- and date-shaped literals their stored form.
 		/// </summary>
-		private static void Literals( List<Token> tokens )
+		private static void Literals( List<Token> tokens, ICollection<string> bitColumns )
 		{
 			for ( int i = 0; i < tokens.Count; i++ )
 			{
@@ -166,6 +176,11 @@ namespace System.Data.SqlServerCe
 					else if ( _date.IsMatch( value ) && DateTime.TryParseExact( value, _dateFormats, CultureInfo.InvariantCulture, DateTimeStyles.None, out date ) )
 					{
 						text = "'" + SqlCeFunctions.ToStored( date ) + "'";
+					}
+					else if ( bitColumns != null && ( value == "True" || value == "False" ) && Comparison( tokens, Previous( tokens, i ) ) &&
+						tokens[ Previous( tokens, Previous( tokens, i ) ) ].Kind == Kind.Word && bitColumns.Contains( Unquote( tokens[ Previous( tokens, Previous( tokens, i ) ) ].Text ) ) )
+					{
+						text = value == "True" ? "1" : "0";
 					}
 					token.Text = text;
 				}
@@ -251,6 +266,11 @@ namespace System.Data.SqlServerCe
 			int p = Previous( tokens, i );
 			return p >= 0 && ( tokens[ p ].Kind == Kind.Number || tokens[ p ].Kind == Kind.String || tokens[ p ].Text == ")" ||
 				( tokens[ p ].Kind == Kind.Word && !_keywords.Contains( tokens[ p ].Text ) ) );
+		}
+
+		private static bool Comparison( List<Token> tokens, int i )
+		{
+			return Is( tokens, i, "=" ) || Is( tokens, i, "<>" ) || Is( tokens, i, "!=" );
 		}
 
 		private static bool IsMultiplicative( List<Token> tokens, int i )
