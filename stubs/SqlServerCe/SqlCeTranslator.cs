@@ -177,8 +177,7 @@ namespace System.Data.SqlServerCe
 					{
 						text = "'" + SqlCeFunctions.ToStored( date ) + "'";
 					}
-					else if ( bitColumns != null && ( value == "True" || value == "False" ) && Comparison( tokens, Previous( tokens, i ) ) &&
-						tokens[ Previous( tokens, Previous( tokens, i ) ) ].Kind == Kind.Word && bitColumns.Contains( Unquote( tokens[ Previous( tokens, Previous( tokens, i ) ) ].Text ) ) )
+					else if ( bitColumns != null && ( value == "True" || value == "False" ) && IsBitComparison( tokens, i, bitColumns ) )
 					{
 						text = value == "True" ? "1" : "0";
 					}
@@ -268,9 +267,14 @@ namespace System.Data.SqlServerCe
 				( tokens[ p ].Kind == Kind.Word && !_keywords.Contains( tokens[ p ].Text ) ) );
 		}
 
-		private static bool Comparison( List<Token> tokens, int i )
+		/// <summary>
+		/// Whether the literal at i is the right side of =, <> or != whose left side is a bit column.
+		/// </summary>
+		private static bool IsBitComparison( List<Token> tokens, int i, ICollection<string> bitColumns )
 		{
-			return Is( tokens, i, "=" ) || Is( tokens, i, "<>" ) || Is( tokens, i, "!=" );
+			int op = Previous( tokens, i ), column = Previous( tokens, op );
+			return ( Is( tokens, op, "=" ) || Is( tokens, op, "<>" ) || Is( tokens, op, "!=" ) ) && column >= 0 &&
+				tokens[ column ].Kind == Kind.Word && bitColumns.Contains( Unquote( tokens[ column ].Text ) );
 		}
 
 		private static bool IsMultiplicative( List<Token> tokens, int i )
