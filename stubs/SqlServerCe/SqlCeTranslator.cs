@@ -235,7 +235,8 @@ namespace System.Data.SqlServerCe
 
 		/// <summary>
 		/// Rewrites each binary +, - and ^ into a call of SQLCE_ADD, SQLCE_SUBTRACT or SQLCE_XOR over
-		/// its two operands, taking * / % as binding tighter and the rest as binding looser.
+		/// its two operands, taking * / % as binding tighter and the rest as binding looser. The
+		/// result compares without regard to case, as text columns do.
 		/// </summary>
 		private static void Operators( List<Token> tokens )
 		{
@@ -252,6 +253,7 @@ namespace System.Data.SqlServerCe
 					continue;
 				}
 				string function = op == "+" ? "SQLCE_ADD" : op == "-" ? "SQLCE_SUBTRACT" : "SQLCE_XOR";
+				tokens.Insert( end + 1, new Token( Kind.Space, " COLLATE NOCASE" ) );
 				tokens.Insert( end + 1, new Token( Kind.Symbol, ")" ) );
 				tokens[ i ] = new Token( Kind.Symbol, "," );
 				tokens.Insert( start, new Token( Kind.Symbol, "(" ) );
