@@ -295,11 +295,11 @@ namespace WelveTec.BugPadFormsUI {
             WorkItemManager.AppendFormattedText(printer, "\t", regular, Color.Black, false);
             WorkItemManager.AppendFormattedText(printer, "Status:\t", bold, Color.Black, false);
             if (!this.WorkItemRow.IsStatusIDNull())
-                WorkItemManager.AppendFormattedText(printer, LookupManager.GetLookupValue(this.WorkItemRow.StatusID, "WorkItemType"), regular, Color.Black, false);
+                WorkItemManager.AppendFormattedText(printer, LookupManager.GetLookupValue(this.WorkItemRow.StatusID, "WorkItemStatus"), regular, Color.Black, false);
             WorkItemManager.AppendFormattedText(printer, Environment.NewLine, regular, Color.Black, false);
             WorkItemManager.AppendFormattedText(printer, "Severity:\t", bold, Color.Black, false);
             if (!this.WorkItemRow.IsSeverityIDNull())
-                WorkItemManager.AppendFormattedText(printer, LookupManager.GetLookupValue(this.WorkItemRow.SeverityID, "WorkItemType"), regular, Color.Black, false);
+                WorkItemManager.AppendFormattedText(printer, LookupManager.GetLookupValue(this.WorkItemRow.SeverityID, "WorkItemSeverity"), regular, Color.Black, false);
             WorkItemManager.AppendFormattedText(printer, "\t", regular, Color.Black, false);
             WorkItemManager.AppendFormattedText(printer, "Priority:\t", bold, Color.Black, false);
             // Priority has no null check and is always printed.
