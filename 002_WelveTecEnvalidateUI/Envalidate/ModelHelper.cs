@@ -65,6 +65,7 @@ namespace WelveTec.Envalidate
 			DataRow row = target as DataRow;
 			if (row != null)
 			{
+				// A deleted row only has its original values; any other row is read in its default version.
 				DataRowVersion version = row.RowState == DataRowState.Deleted ? DataRowVersion.Original : DataRowVersion.Default;
 				if (row.Table.Columns.Contains(name))
 				{
