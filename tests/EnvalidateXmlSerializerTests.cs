@@ -142,6 +142,23 @@ namespace WelveTec.Tests
 			Assert.Equal(2, broken.Count);
 			Assert.Equal("No estimate for crash ON START", ((ValidationRule)broken[0]).MessageText);
 			Assert.DoesNotContain("Entities", copy.ToXml());
+
+			// The visitor (behind BrokenRuleDisplay's search for the data paths of a broken rule) reaches every node once.
+			NodeCounter counter = new NodeCounter();
+			counter.Execute(copy);
+			Assert.Equal(16, counter.Nodes.Count);
+			Assert.Equal(3, counter.Nodes.FindAll(delegate(object node) { return node is DataValue; }).Count);
+		}
+
+		private class NodeCounter : Visitor
+		{
+			public System.Collections.Generic.List<object> Nodes = new System.Collections.Generic.List<object>();
+
+			protected override void OnVisit(VisitEventArgs e)
+			{
+				Nodes.Add(e.VisitedItem);
+				base.OnVisit(e);
+			}
 		}
 
 		[Fact]

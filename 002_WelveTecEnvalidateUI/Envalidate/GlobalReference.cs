@@ -36,11 +36,12 @@ namespace WelveTec.Envalidate
 		}
 
 		/// <summary>
-		/// Gets the return type of the referenced global expression.
+		/// Gets the return type of the referenced global expression (object while the key is not defined).
 		/// </summary>
 		public override MemberProvider GetReturnType(IContext context)
 		{
-			return GetDefinition(context).Value.GetReturnType(context);
+			GlobalDefinition definition = context.Globals[_globalKey] as GlobalDefinition;
+			return definition == null || definition.Value == null ? base.GetReturnType(context) : definition.Value.GetReturnType(context);
 		}
 
 		private GlobalDefinition GetDefinition(IContext context)

@@ -24,7 +24,8 @@ namespace WelveTec.Envalidate
 		private string _name = "";
 		private ICondition _activeCondition;
 		private ICondition _validCondition;
-		private IValue _message;
+		// A new rule starts with an empty text message: the message editor cannot create a first term by itself.
+		private IValue _message = new Literal("");
 		private string _messageText = "";
 
 		/// <summary>
