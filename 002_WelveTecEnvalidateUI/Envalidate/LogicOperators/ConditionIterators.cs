@@ -5,7 +5,7 @@ namespace WelveTec.Envalidate.LogicOperators
 {
 	/// <summary>
 	/// Shared base of the conditions that test a condition on every element of a collection, each
-	/// element set as the named entity (and as the current item).
+	/// element set as the named entity.
 	/// </summary>
 	[Serializable]
 	public abstract class ConditionIteratorBase : ConditionBase
@@ -65,14 +65,12 @@ namespace WelveTec.Envalidate.LogicOperators
 			{
 				context.Entities[_entityName] = item;
 			}
-			context.CurrentItems.Insert(0, item);
 			try
 			{
 				return _condition.Evaluate(context);
 			}
 			finally
 			{
-				context.CurrentItems.RemoveAt(0);
 				if (hadEntity)
 				{
 					context.Entities[_entityName] = previous;
