@@ -1,12 +1,13 @@
-// Stand-in for Microsoft SQL Server: one catalog (database), kept in a SQLite file, with the users, roles and role
-// members that SQL Server keeps per database.
+// Stand-in for Microsoft SQL Server: one catalog (database), kept in a SQLite file through the SQL Server Compact
+// stand-in (stubs/SqlServerCe, and so through its T-SQL translation), with the users, roles and role members that
+// SQL Server keeps per database.
 using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Data.Common;
 using System.IO;
 using System.Text.RegularExpressions;
-using Mono.Data.Sqlite;
+using System.Data.SqlServerCe;
 
 namespace SqlServerStandIn
 {
@@ -37,8 +38,13 @@ namespace SqlServerStandIn
 		private Catalog( string name, string path )
 		{
 			Name = name;
-			_connection = new SqliteConnection( "Data Source=" + path + ";BinaryGUID=False;FailIfMissing=True;Default Timeout=30;Journal Mode=WAL" );
+			_connection = new SqlCeConnection( ConnectionString( path ) );
 			_connection.Open();
+		}
+
+		private static string ConnectionString( string path )
+		{
+			return "DataSource=\"" + path + "\"";
 		}
 
 		public static string PathOf( string folder, string name )
@@ -58,7 +64,7 @@ namespace SqlServerStandIn
 		/// </summary>
 		public static void Create( string folder, string name, string owner )
 		{
-			SqliteConnection.CreateFile( PathOf( folder, name ) );
+			new SqlCeEngine( ConnectionString( PathOf( folder, name ) ) ).CreateDatabase();
 			using ( Catalog catalog = Open( folder, name ) )
 			{
 				catalog.Execute( "CREATE TABLE sysusers (UserName nvarchar(128), LoginName nvarchar(128))", null );
@@ -170,20 +176,6 @@ namespace SqlServerStandIn
 		}
 
 		/// <summary>
-		/// Values as the catalog stores them: Guids as lower-case text, DateTimes as fixed-width text, bools as 0 or 1.
-		/// </summary>
-		private static object Canonical( object value )
-		{
-			if ( value is Guid )
-				return ( (Guid) value ).ToString( "D" );
-			if ( value is DateTime )
-				return ( (DateTime) value ).ToString( "yyyy-MM-dd HH:mm:ss.fff", System.Globalization.CultureInfo.InvariantCulture );
-			if ( value is bool )
-				return (bool) value ? 1 : 0;
-			return value;
-		}
-
-		/// <summary>
 		/// The TDS type of a column: from its declared type, else from its values (an integer expression is int
 		/// while its values fit).
 		/// </summary>
@@ -238,7 +230,7 @@ namespace SqlServerStandIn
 		/// <summary>The catalog user a login works as: dbo for the catalog's owner, else a user of the login's name.</summary>
 		public string UserOf( string login )
 		{
-			Result result = Execute( "SELECT UserName FROM sysusers WHERE LoginName = @Login COLLATE NOCASE", Parameters( "@Login", login ) );
+			Result result = Execute( "SELECT UserName FROM sysusers WHERE LoginName = @Login", Parameters( "@Login", login ) );
 			return result.Rows.Count > 0 ? (string) result.Rows[ 0 ][ 0 ] : login;
 		}
 

@@ -518,13 +518,12 @@ namespace SqlServerStandIn
 		}
 
 		/// <summary>
-		/// Drops what only SQL Server's storage needs: the dbo schema, filegroups, CLUSTERED, WITH NOCHECK, N before
-		/// string literals.
+		/// Drops what only SQL Server's storage needs (filegroups, CLUSTERED, WITH NOCHECK), as the program does before
+		/// it runs a script on SQL Server Compact; the rest of the translation is the Compact stand-in's.
 		/// </summary>
 		private static string ServerSyntax( string sql )
 		{
-			sql = Regex.Replace( sql, @"(\[dbo\]|\bdbo)\.|\bTEXTIMAGE_ON\s+\[PRIMARY\]|\bON\s+\[PRIMARY\]|\bWITH\s+NOCHECK\b|\b(NON)?CLUSTERED\b", "", Options );
-			return Regex.Replace( sql, @"(?<![\w'])N'", "'" );
+			return Regex.Replace( sql, @"\bTEXTIMAGE_ON\s+\[PRIMARY\]|\bON\s+\[PRIMARY\]|\bWITH\s+NOCHECK\b|\b(NON)?CLUSTERED\b", "", Options );
 		}
 
 		private static Result Scalar( string type, object value )
