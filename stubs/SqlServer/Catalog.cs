@@ -131,10 +131,7 @@ namespace SqlServerStandIn
 					{
 						if ( !Regex.IsMatch( sql, Regex.Escape( parameter.Key ) + @"\b", RegexOptions.IgnoreCase ) )
 							continue;
-						DbParameter p = command.CreateParameter();
-						p.ParameterName = parameter.Key;
-						p.Value = Canonical( parameter.Value );
-						command.Parameters.Add( p );
+						command.Parameters.Add( new SqlCeParameter( parameter.Key, parameter.Value ) );
 					}
 				}
 				if ( schemaOnly && !Regex.IsMatch( sql, @"^\s*SELECT\b", RegexOptions.IgnoreCase ) )
