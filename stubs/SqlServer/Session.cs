@@ -25,6 +25,7 @@ namespace SqlServerStandIn
 		private bool _browse;
 		private long _transaction;
 		private long _lastDone = -1;
+		private bool _awaitingAuthenticate;
 
 		public Session( TcpClient client, Settings settings )
 		{
@@ -40,11 +41,11 @@ namespace SqlServerStandIn
 				byte type, status;
 				for ( byte[] message = _tds.Read( out type, out status ); message != null; message = _tds.Read( out type, out status ) )
 				{
+					// RESETCONNECTION: a pooled connection is reused, so a transaction left open is rolled back.
 					if ( ( status & 0x08 ) != 0 && _catalog != null )
-					{
 						EndTransaction( false );
-						_fmtOnly = _browse = false;
-					}
+					// SqlClient turns FMTONLY and NO_BROWSETABLE off in the batch that turns them on.
+					_fmtOnly = _browse = false;
 					TokenWriter reply = new TokenWriter();
 					_lastDone = -1;
 					switch ( type )
@@ -78,8 +79,6 @@ namespace SqlServerStandIn
 		}
 
 		#region Sign-in
-
-		private bool _awaitingAuthenticate;
 
 		/// <summary>PRELOGIN: version 11.0, no encryption, no MARS.</summary>
 		private void PreLogin( TokenWriter reply )
@@ -505,8 +504,6 @@ namespace SqlServerStandIn
 				object role = Value( m, parameters );
 				result = Scalar( "int", role is string ? (object) _catalog.IsMember( _login, (string) role, _settings.RolesOf( _login ) ) : null );
 			}
-			else if ( Regex.IsMatch( sql, @"^SELECT\s+GETDATE\s*\(\s*\)$", Options ) )
-				result = Scalar( "datetime", DateTime.Now );
 			else if ( ( m = Regex.Match( sql, @"^SELECT\s+COUNT\s*\(\s*(?:\*|1)\s*\)\s+FROM\s+INFORMATION_SCHEMA\.SCHEMATA(?:\s+WHERE\s+CATALOG_NAME\s*=\s*" + literal + ")?$", Options ) ).Success )
 			{
 				object name = m.Groups[ 1 ].Success || m.Groups[ 2 ].Success ? Value( m, parameters ) : null;

@@ -365,10 +365,8 @@ namespace SqlServerStandIn
 			byte type = ReadByte();
 			switch ( type )
 			{
-				case 0x26: case 0x68: case 0x6D: case 0x6F: case 0x24: case 0x6E: case 0x6A: case 0x6C:
+				case 0x26: case 0x68: case 0x6D: case 0x6F: case 0x24:
 					ReadByte();
-					if ( type == 0x6A || type == 0x6C )
-						ReadBytes( 2 );
 					int length = ReadByte();
 					if ( length == 0 )
 						return DBNull.Value;
@@ -380,10 +378,9 @@ namespace SqlServerStandIn
 						case 0x68: return data[ 0 ] != 0;
 						case 0x6D: return length == 8 ? BitConverter.ToDouble( data, 0 ) : BitConverter.ToSingle( data, 0 );
 						case 0x24: return new Guid( data );
-						case 0x6F:
+						default:
 							DateTime date = new DateTime( 1900, 1, 1 ).AddDays( BitConverter.ToInt32( data, 0 ) );
 							return date.AddMilliseconds( Math.Round( BitConverter.ToUInt32( data, 4 ) * 10 / 3.0 ) );
-						default: throw new NotSupportedException( "Parameter type 0x" + type.ToString( "X2" ) + " is not supported." );
 					}
 				case 0xE7: case 0xEF: case 0xA7: case 0xAF: case 0xA5: case 0xAD:
 					bool text = type != 0xA5 && type != 0xAD;
