@@ -58,7 +58,7 @@ namespace SqlServerStandIn
 						case 0x0E: TransactionRequest( new TokenReader( message ), reply ); break;
 						case 0x06: reply.Done( 0xFD, 0x20, null ); break;
 					}
-					_tds.Write( type == 0x12 ? (byte) 0x12 : (byte) 0x04, reply.ToArray() );
+					_tds.Write( 0x04, reply.ToArray() );
 					if ( _packetSize > 0 )
 						_tds.PacketSize = _packetSize;
 					if ( _login == null && type != 0x12 && !_awaitingAuthenticate )
@@ -180,6 +180,8 @@ namespace SqlServerStandIn
 			ntlm.Write( (ushort) name.Length );
 			ntlm.Write( (ushort) name.Length );
 			ntlm.Write( 56 );
+			// Unicode, target requested, NTLM, always sign, domain target, extended session security, target info,
+			// version; and the client's own 56/128-bit, key exchange, sign and seal choices.
 			ntlm.Write( 0x02898205u | ( clientFlags & 0xE0000030u ) );
 			byte[] challenge = new byte[ 8 ];
 			new Random().NextBytes( challenge );
