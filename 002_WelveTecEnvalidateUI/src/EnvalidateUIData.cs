@@ -125,11 +125,11 @@ namespace WelveTec.Envalidate.UI
 		}
 
 		/// <summary>
-		/// Gets a new serializer for rules and their parts.
+		/// Gets a new serializer for rules and their parts; the model's assembly is its default.
 		/// </summary>
 		public static WelveTec.Utilities.XmlSerializer GetSerializer()
 		{
-			return new WelveTec.Utilities.XmlSerializer(false, typeof(Literal).Assembly.FullName);
+			return new WelveTec.Utilities.XmlSerializer();
 		}
 
 		#region Display Switches
