@@ -8,7 +8,7 @@ namespace WelveTec.Tests
 {
 	public class EnvalidateLicenseTests
 	{
-		[LicenseProvider(typeof(EnvalidateLicenseProvider))]
+		[LicenseProvider(typeof(WelveTec.Envalidate.UI.License.EnvalidateUILicenseProvider))]
 		public class Licensed
 		{
 		}
@@ -25,7 +25,7 @@ namespace WelveTec.Tests
 			File.WriteAllText(file, "ANY-KEY-0000");
 			try
 			{
-				license = (EnvalidateLicense)new EnvalidateLicenseProvider().GetLicense(LicenseManager.CurrentContext, typeof(Licensed), null, true);
+				license = (EnvalidateLicense)new WelveTec.Envalidate.UI.License.EnvalidateUILicenseProvider().GetLicense(LicenseManager.CurrentContext, typeof(Licensed), null, true);
 				Assert.Equal("ANY-KEY-0000", license.LicenseKey);
 				Assert.False(license.IsValid);
 			}
