@@ -15,7 +15,7 @@ namespace WelveTec.BugPadFormsUI
 		[STAThread]
 		public static void Main()
 		{
-			if (LoginForm.Login())
+			if (new LoginForm().Login())
 			{
 				Application.Run(new BugPadMainForm());
 			}
