@@ -850,27 +850,17 @@ namespace WelveTec.BugPadFormsUI
 		}
 
 		/// <summary>
-		/// Returns the data rules that apply to the work item and that it breaks. The entities are
-		/// those the Options dialog offers the rule editors.
+		/// Returns the data rules the work item breaks. The rules see the entities the Options dialog
+		/// offers their editors; the dialog clears them again before it stores the rules.
 		/// </summary>
 		private IList GetBrokenRules()
 		{
-			IContext context = new Context();
-			context.Entities.Add("WorkItem", _workItemManager.WorkItemRow);
-			context.Entities.Add("OriginalWorkItem", _workItemManager.OriginalRow);
-			context.Entities.Add("UserInfo", typeof(UserInfo));
-			context.Entities.Add("Built-In Values", typeof(BuiltInValues));
-
-			IList brokenRules = new ArrayList();
-			foreach (ValidationRule rule in Preferences.Instance.DataRules.ValidationRules)
-			{
-				// A rule without an active condition always applies; one without a valid condition
-				// is never broken.
-				if ((rule.ActiveCondition == null || rule.ActiveCondition.Evaluate(context))
-					&& rule.ValidCondition != null && !rule.ValidCondition.Evaluate(context))
-					brokenRules.Add(rule);
-			}
-			return brokenRules;
+			RuleSet dataRules = Preferences.Instance.DataRules;
+			dataRules.Entities["WorkItem"] = _workItemManager.WorkItemRow;
+			dataRules.Entities["OriginalWorkItem"] = _workItemManager.OriginalRow;
+			dataRules.Entities["UserInfo"] = typeof(UserInfo);
+			dataRules.Entities["Built-In Values"] = typeof(BuiltInValues);
+			return dataRules.Validate();
 		}
 
 		/// <summary>
