@@ -914,36 +914,39 @@ namespace WelveTec.BugPadFormsUI
 
 		#region Attachments
 
-		/// <summary>
-		/// Adds a file no larger than the maximum attachment size. The work item is saved first,
-		/// since the file is stored into its attachment row.
-		/// </summary>
 		private void addAttachmentButton_Click(object sender, EventArgs e)
 		{
 			using (OpenFileDialog dialog = new OpenFileDialog())
 			{
-				if (dialog.ShowDialog(this) != DialogResult.OK)
-					return;
-
-				FileInfo file = new FileInfo(dialog.FileName);
-				if (file.Length > Preferences.Instance.MaxAttachmentSize * 1024L)
-				{
-					MessageBox.Show(this, "The file is larger than the maximum attachment size of " + Preferences.Instance.MaxAttachmentSize.ToString() + " KB.", "Bug Pad", MessageBoxButtons.OK, MessageBoxIcon.Exclamation, MessageBoxDefaultButton.Button1, Helpers.GetRightToLeftOptions(this));
-					return;
-				}
-
-				BugPadDataSchema.AttachmentRow attachmentRow = _workItemManager.Attachments.NewAttachmentRow();
-				attachmentRow.AttachmentID = Guid.NewGuid();
-				attachmentRow.WorkItemID = _workItemManager.WorkItemRow.WorkItemID;
-				attachmentRow.FileName = file.Name;
-				_workItemManager.Attachments.Rows.Add(attachmentRow);
-				if (!SaveWorkItem())
-				{
-					_workItemManager.Attachments.Rows.Remove(attachmentRow);
-					return;
-				}
-				LocalDataProvider.Instance.SaveAttachment(attachmentRow.AttachmentID, file.FullName);
+				if (dialog.ShowDialog(this) == DialogResult.OK)
+					AddAttachment(dialog.FileName);
 			}
+		}
+
+		/// <summary>
+		/// Adds a file no larger than the maximum attachment size. The work item is saved first,
+		/// since the file is stored into its attachment row.
+		/// </summary>
+		private void AddAttachment(string fileName)
+		{
+			FileInfo file = new FileInfo(fileName);
+			if (file.Length > Preferences.Instance.MaxAttachmentSize * 1024L)
+			{
+				MessageBox.Show(this, "The file is larger than the maximum attachment size of " + Preferences.Instance.MaxAttachmentSize.ToString() + " KB.", "Bug Pad", MessageBoxButtons.OK, MessageBoxIcon.Exclamation, MessageBoxDefaultButton.Button1, Helpers.GetRightToLeftOptions(this));
+				return;
+			}
+
+			BugPadDataSchema.AttachmentRow attachmentRow = _workItemManager.Attachments.NewAttachmentRow();
+			attachmentRow.AttachmentID = Guid.NewGuid();
+			attachmentRow.WorkItemID = _workItemManager.WorkItemRow.WorkItemID;
+			attachmentRow.FileName = file.Name;
+			_workItemManager.Attachments.Rows.Add(attachmentRow);
+			if (!SaveWorkItem())
+			{
+				_workItemManager.Attachments.Rows.Remove(attachmentRow);
+				return;
+			}
+			LocalDataProvider.Instance.SaveAttachment(attachmentRow.AttachmentID, file.FullName);
 		}
 
 		/// <summary>
