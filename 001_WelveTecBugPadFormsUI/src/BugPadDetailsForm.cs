@@ -462,6 +462,7 @@ namespace WelveTec.BugPadFormsUI
 			//
 			// historyRichTextBox
 			//
+			this.historyRichTextBox.BackColor = System.Drawing.SystemColors.Window;
 			this.historyRichTextBox.Dock = System.Windows.Forms.DockStyle.Fill;
 			this.historyRichTextBox.Name = "historyRichTextBox";
 			this.historyRichTextBox.ReadOnly = true;
@@ -686,6 +687,7 @@ namespace WelveTec.BugPadFormsUI
 			if (Preferences.Instance.NotesHeight > 0)
 				notePanel.Height = Preferences.Instance.NotesHeight;
 			numberTextBox.ReadOnly = !Preferences.Instance.WorkItemNoEditable;
+			ActiveControl = descriptionTextBox;
 
 			// The blank entry stands for no folder (Guid.Empty).
 			folderComboBox.Items.Add(string.Empty);
@@ -820,11 +822,11 @@ namespace WelveTec.BugPadFormsUI
 			lookupID = GetLookupID(assignedToComboBox, LookupManager.AssignedTo);
 			if (lookupID == Guid.Empty) row.SetAssignedToIDNull(); else row.AssignedToID = lookupID;
 
-			row.Priority = (int)priorityNumericUpDown.Value;
+			row.Priority = (int)GetNumber(priorityNumericUpDown);
 			row.Version = versionTextBox.Text;
-			row.Estimate = (int)estimateNumericUpDown.Value;
-			row.ElapsedTime = (int)elapsedNumericUpDown.Value;
-			row.PercentComplete = (double)completeNumericUpDown.Value;
+			row.Estimate = (int)GetNumber(estimateNumericUpDown);
+			row.ElapsedTime = (int)GetNumber(elapsedNumericUpDown);
+			row.PercentComplete = (double)GetNumber(completeNumericUpDown);
 			if (dueDateTimePicker.Checked)
 				row.DueDate = dueDateTimePicker.Value.Date;
 			else
@@ -836,6 +838,18 @@ namespace WelveTec.BugPadFormsUI
 				row.ImageIndex = iconComboBox.SelectedIndex - 1;
 			else
 				row.SetImageIndexNull();
+		}
+
+		/// <summary>
+		/// Returns the number shown, taking in typed text that Mono's NumericUpDown has not yet
+		/// parsed into Value; text that is no number in range leaves Value as it is.
+		/// </summary>
+		private static decimal GetNumber(NumericUpDown numericUpDown)
+		{
+			decimal value;
+			if (decimal.TryParse(numericUpDown.Text, out value) && value >= numericUpDown.Minimum && value <= numericUpDown.Maximum)
+				numericUpDown.Value = value;
+			return numericUpDown.Value;
 		}
 
 		/// <summary>
