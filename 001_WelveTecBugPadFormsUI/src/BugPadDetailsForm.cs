@@ -1020,6 +1020,7 @@ namespace WelveTec.BugPadFormsUI
 			using (PrintPreviewDialog dialog = new PrintPreviewDialog())
 			{
 				_workItemManager.PrintWorkItem(printer);
+				dialog.ClientSize = new Size(600, 450);
 				dialog.Document = printer;
 				dialog.ShowDialog(this);
 			}
