@@ -3480,6 +3480,10 @@ namespace WelveTec.BugPadFormsUI
 				DisplayWorkItemList();
 			else
 			{
+                // A row whose deletion was saved has left the set and can no longer be read.
+                for (int i = _activeWorkItems.Count - 1; i >= 0; i--)
+                    if (((DataRow)_activeWorkItems[i]).RowState == DataRowState.Detached)
+                        _activeWorkItems.RemoveAt(i);
                 DisplayWorkItemSummary();
                 DisplayWorkItemCount();
             }
