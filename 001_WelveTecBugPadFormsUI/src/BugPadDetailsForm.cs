@@ -694,6 +694,7 @@ namespace WelveTec.BugPadFormsUI
 			foreach (BugPadDataSchema.FolderRow folderRow in BugPadMainForm.MainForm.FoldersDataSet.Folder)
 				folderComboBox.Items.Add(folderRow);
 
+			iconComboBox.ItemHeight = BugPadMainForm.MainForm.WorkItemImages.ImageSize.Height + 1;
 			iconComboBox.Items.Add("Automatic");
 			for (int imageIndex = 0; imageIndex < BugPadMainForm.MainForm.WorkItemImages.Images.Count; imageIndex++)
 				iconComboBox.Items.Add("Item " + imageIndex.ToString());
