@@ -1,14 +1,69 @@
 using System;
 using System.Data;
 using System.Data.SqlClient;
+using System.Diagnostics;
+using System.IO;
+using System.Net.Sockets;
 using System.Reflection;
+using System.Threading;
 using WelveTec.BugPadFormsUI;
 using Xunit;
 
 namespace WelveTec.Tests
 {
-	// Server mode against the stand-in SQL Server that .ci/run starts on (local), with its settings file's SQL
-	// login bugs/bugs; integrated logins need NTLM_USER_FILE (also set by .ci/run).
+	// Starts the stand-in SQL Server beside the tests on 127.0.0.1:1433 with a fresh data folder unless something
+	// listens there already, and stops it at the end. Integrated logins need NTLM credentials: unless NTLM_USER_FILE
+	// names a file, one for the current user is written and named in this process, where gss-ntlmssp reads it.
+	public class StandInServer : IDisposable
+	{
+		private readonly Process server;
+		private readonly string data = Path.Combine(Path.GetTempPath(), "sqlserver-" + Guid.NewGuid().ToString("N"));
+
+		public StandInServer()
+		{
+			if (Environment.GetEnvironmentVariable("NTLM_USER_FILE") == null)
+			{
+				string file = Path.Combine(Path.GetTempPath(), "ntlm-user-" + Environment.UserName);
+				File.WriteAllText(file, ":" + Environment.UserName + ":standin\n");
+				Environment.SetEnvironmentVariable("NTLM_USER_FILE", file);
+			}
+			if (Accepts())
+				return;
+			string exe = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "SqlServer.exe");
+			server = Process.Start(new ProcessStartInfo("mono", "\"" + exe + "\" data=\"" + data + "\"") { UseShellExecute = false });
+			for (int i = 0; i < 100 && !Accepts(); i++)
+				Thread.Sleep(100);
+		}
+
+		private static bool Accepts()
+		{
+			try
+			{
+				using (new TcpClient("127.0.0.1", 1433))
+					return true;
+			}
+			catch (SocketException)
+			{
+				return false;
+			}
+		}
+
+		public void Dispose()
+		{
+			if (server == null)
+				return;
+			server.Kill();
+			server.WaitForExit();
+			Directory.Delete(data, true);
+		}
+	}
+
+	[CollectionDefinition("LocalDataProvider")]
+	public class StandInServerCollection : ICollectionFixture<StandInServer>
+	{
+	}
+
+	// Server mode against the stand-in SQL Server on (local), with its settings file's SQL login bugs/bugs.
 	[Collection("LocalDataProvider")]
 	public class SqlServerTests
 	{
