@@ -1,0 +1,53 @@
+using System;
+using System.Collections;
+using System.Linq;
+using System.Windows.Forms;
+using WelveTec.BugPadFormsUI;
+using Xunit;
+
+namespace WelveTec.Tests
+{
+	public class FormsDialogTests
+	{
+		[Fact]
+		public void SynchFileFormOffersChangesSinceTheLastExport()
+		{
+			DateTime lastExport = Preferences.Instance.LastSynchFileExport;
+			try
+			{
+				Preferences.Instance.LastExportSynchFileName = "changes.xml";
+				Preferences.Instance.LastSynchFileExport = new DateTime(2024, 5, 6, 7, 8, 9);
+				using (SynchFileForm form = new SynchFileForm())
+				{
+					Assert.Equal("changes.xml", form.FileName);
+					Assert.Equal(new DateTime(2024, 5, 6, 7, 8, 9), form.FromDate);
+					// Moving the offline store asks for a new file.
+					form.MoveOfflineDatabase("store.sdf");
+					Assert.Equal("", form.FileName);
+				}
+				// Never exported: everything goes into the file.
+				Preferences.Instance.LastSynchFileExport = DateTime.MinValue;
+				using (SynchFileForm form = new SynchFileForm())
+					Assert.Equal(DateTime.MinValue, form.FromDate);
+			}
+			finally
+			{
+				Preferences.Instance.LastSynchFileExport = lastExport;
+			}
+		}
+
+		[Fact]
+		public void ShowConflictsShowsTheFormWithTheIds()
+		{
+			Guid first = Guid.NewGuid();
+			Guid second = Guid.NewGuid();
+			using (ConflictsForm form = new ConflictsForm())
+			{
+				form.ShowConflicts(new ArrayList(new object[] { first, second }));
+				Assert.True(form.Visible);
+				Assert.Equal(new object[] { first, second }, form.Controls.OfType<ListBox>().Single().Items.Cast<object>());
+				form.Close();
+			}
+		}
+	}
+}
