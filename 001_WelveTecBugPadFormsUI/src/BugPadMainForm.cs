@@ -2935,8 +2935,9 @@ namespace WelveTec.BugPadFormsUI
 
 		private void bugListView_ColumnReordered(object sender, ColumnReorderedEventArgs e)
 		{
-			// Rebuilds the list after a column has been dragged to a new position.
-			DisplayWorkItemList();
+			// Rebuilds the list after a column has been dragged to a new position, once the list has
+			// taken the new order (Mono reorders after this event, so clearing the columns now fails).
+			BeginInvoke((MethodInvoker) delegate { RecordViewColumns(); DisplayWorkItemList(); });
 		}
 
 		private void bugListView_ColumnClick(object sender, ColumnClickEventArgs e)
