@@ -1,0 +1,327 @@
+using System;
+using System.Collections;
+using System.Data;
+using System.Drawing;
+using System.IO;
+using System.Reflection;
+using System.Windows.Forms;
+using WelveTec.BugPadFormsUI;
+using WelveTec.Envalidate;
+using WelveTec.Envalidate.ComparisonOperators;
+using Xunit;
+
+namespace WelveTec.Tests
+{
+	/// <summary>
+	/// A new compact file created and logged in to by the login dialog's own steps, with the main
+	/// window shown on it.
+	/// </summary>
+	public sealed class MainWindowFixture : IDisposable
+	{
+		public readonly string File = Path.Combine(Path.GetTempPath(), "mainjobs-" + Guid.NewGuid().ToString("N") + ".sdf");
+		public BugPadMainForm Form;
+
+		public MainWindowFixture()
+		{
+			LoginForm login = new LoginForm();
+			Assert.True((bool)MainWindowTests.Call(login, "CreateNewDatabase", true, false, File, "", "", ""));
+			Assert.True((bool)MainWindowTests.Call(login, "AttemptDataConnection", true, false, File, "", "", ""));
+			login.Dispose();
+			MainWindowTests.Answer(DialogResult.OK, delegate { Form = new BugPadMainForm(); Form.Show(); });
+			Application.DoEvents();
+		}
+
+		public void Dispose()
+		{
+			Form.Dispose();
+			System.IO.File.Delete(File);
+		}
+	}
+
+	[Collection("LocalDataProvider")]
+	public class MainWindowTests : IClassFixture<MainWindowFixture>
+	{
+		private readonly MainWindowFixture _program;
+		private readonly BugPadMainForm _form;
+		private readonly TreeView _tree;
+		private readonly ListView _list;
+
+		public MainWindowTests(MainWindowFixture program)
+		{
+			_program = program;
+			_form = program.Form;
+			_tree = (TreeView)Get(_form, "foldersTreeView");
+			_list = (ListView)Get(_form, "bugListView");
+		}
+
+		internal static object Get(object owner, string name)
+		{
+			return owner.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(owner);
+		}
+
+		internal static object Call(object owner, string name, params object[] args)
+		{
+			return owner.GetType().GetMethod(name, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(owner, args);
+		}
+
+		/// <summary>
+		/// Runs an action while every message box is answered as a user would.
+		/// </summary>
+		internal static void Answer(DialogResult answer, MethodInvoker action)
+		{
+			Timer timer = new Timer();
+			timer.Interval = 50;
+			timer.Tick += delegate
+			{
+				foreach (Form form in new ArrayList(Application.OpenForms))
+					if (form.GetType().Name == "MessageBoxForm")
+						form.DialogResult = answer;
+			};
+			timer.Start();
+			try
+			{
+				action();
+			}
+			finally
+			{
+				timer.Dispose();
+			}
+		}
+
+		/// <summary>
+		/// File > New Folder (or New Search Folder) under the node, named as a user types it.
+		/// </summary>
+		private TreeNode NewFolder(TreeNode parent, string name, bool search)
+		{
+			_tree.SelectedNode = parent;
+			((MenuItem)Get(_form, search ? "fileNewSearchFolder" : "fileNewFolder")).PerformClick();
+			TreeNode node = search ? _tree.SelectedNode : parent.Nodes[parent.Nodes.Count - 1];
+			node.EndEdit(true);
+			node.Text = name;
+			Call(_form, "foldersTreeView_AfterLabelEdit", _tree, new NodeLabelEditEventArgs(node, name));
+			return node;
+		}
+
+		private Guid FolderID(TreeNode node)
+		{
+			return (Guid)((DataRow)node.Tag)["FolderID"];
+		}
+
+		private static void AddWorkItem(Guid folderID, string description, int estimate, int elapsed)
+		{
+			BugPadDataSchema data = LocalDataProvider.Instance.GetWorkItemsForFolder(folderID);
+			BugPadDataSchema.WorkItemRow item = data.WorkItem.NewWorkItemRow();
+			item.WorkItemID = Guid.NewGuid();
+			item.WorkItemNo = LocalDataProvider.Instance.GetNextID().ToString();
+			item.FolderID = folderID;
+			item.Description = description;
+			item.Version = "";
+			item.Estimate = estimate;
+			item.ElapsedTime = elapsed;
+			item.CreatedDate = DateTime.Now;
+			item.LastModified = DateTime.Now;
+			data.WorkItem.AddWorkItemRow(item);
+			LocalDataProvider.Instance.SaveWorkItem(data);
+		}
+
+		/// <summary>
+		/// A folder with three work items, shown in the list.
+		/// </summary>
+		private TreeNode FolderWithItems(string name)
+		{
+			TreeNode node = NewFolder(_tree.Nodes[0], name, false);
+			AddWorkItem(FolderID(node), "Crash on start", 5, 2);
+			AddWorkItem(FolderID(node), "Slow search", 10, 4);
+			AddWorkItem(FolderID(node), "Add export", 8, 0);
+			_list.ListViewItemSorter = null;
+			_tree.SelectedNode = node;
+			Call(_form, "DisplayWorkItemList");
+			return node;
+		}
+
+		private string[] Column(int index)
+		{
+			string[] texts = new string[_list.Items.Count];
+			for (int i = 0; i < texts.Length; i++)
+				texts[i] = _list.Items[i].SubItems[index].Text;
+			return texts;
+		}
+
+		/// <summary>
+		/// Drops a payload on the node as the tree's DragDrop handler receives it.
+		/// </summary>
+		private void Drop(object payload, TreeNode target)
+		{
+			Rectangle bounds = target.Bounds;
+			Point point = _tree.PointToScreen(new Point(bounds.X + bounds.Width / 2, bounds.Y + bounds.Height / 2));
+			Call(_form, "foldersTreeView_DragDrop", _tree, new DragEventArgs(new DataObject(payload), 0, point.X, point.Y, DragDropEffects.Move, DragDropEffects.Move));
+		}
+
+		private static DataRow StoredFolder(TreeNode node)
+		{
+			DataRow row = (DataRow)node.Tag;
+			BugPadDataSchema stored = row.Table.TableName == "Folder" ? LocalDataProvider.Instance.GetFolders() : LocalDataProvider.Instance.GetSearchFolders();
+			return stored.Tables[row.Table.TableName].Rows.Find(row[0]);
+		}
+
+		[Fact]
+		public void LoginCreatesTheFileAndListsItFirstAmongRecentFiles()
+		{
+			Assert.True(LocalDataProvider.Instance.LocalDataFile);
+			Assert.False(LocalDataProvider.Instance.Offline);
+			LoginForm login = new LoginForm();
+			Assert.Equal(_program.File, ((ComboBox)Get(login, "fileComboBox")).Items[0]);
+			// Opening the listed file again is the same connection without creating anything.
+			Assert.True((bool)Call(login, "AttemptDataConnection", true, false, _program.File, "", "", ""));
+			login.Dispose();
+		}
+
+		[Fact]
+		public void FoldersAreCreatedRenamedMovedAndDeleted()
+		{
+			TreeNode parent = NewFolder(_tree.Nodes[0], "Releases", false);
+			TreeNode child = NewFolder(parent, "1.0", false);
+			TreeNode other = NewFolder(_tree.Nodes[0], "Archive", false);
+			Assert.Equal("1.0", StoredFolder(child)["FolderName"]);
+			Assert.Equal(FolderID(parent), StoredFolder(child)["ParentID"]);
+
+			Drop(child.Tag, other);
+			Assert.Equal(FolderID(other), StoredFolder(child)["ParentID"]);
+			Assert.Same(other, child.Parent);
+			Drop(child.Tag, _tree.Nodes[0]);
+			Assert.Equal(DBNull.Value, StoredFolder(child)["ParentID"]);
+
+			// Edit > Delete with the tree focused, confirmed.
+			_tree.SelectedNode = other;
+			_tree.Focus();
+			Application.DoEvents();
+			Guid id = FolderID(other);
+			Answer(DialogResult.OK, delegate { Call(_form, "Delete"); });
+			Assert.Null(other.TreeView);
+			Assert.Null(LocalDataProvider.Instance.GetFolders().Folder.Rows.Find(id));
+		}
+
+		[Fact]
+		public void ListShowsTheFolderItemsWithIconsFromTheRules()
+		{
+			WorkItemIcon big = new WorkItemIcon();
+			DataValue estimate = new DataValue();
+			estimate.EntityName = "WorkItem";
+			estimate.Path = "Estimate";
+			big.Condition = new GreaterThan(estimate, new Literal(6));
+			big.ImageIndex = 3;
+			Preferences.Instance.WorkItemIcons = new ArrayList(new object[] { big });
+			Preferences.Instance.DefaultIconColor = 5;
+
+			FolderWithItems("Icons");
+
+			Assert.Equal(new string[] { "Crash on start", "Slow search", "Add export" }, Column(1));
+			Assert.Equal(new int[] { 5, 3, 3 }, new int[] { _list.Items[0].ImageIndex, _list.Items[1].ImageIndex, _list.Items[2].ImageIndex });
+		}
+
+		[Fact]
+		public void ColumnClickSortsAscendingThenDescendingAndNumbersAsNumbers()
+		{
+			FolderWithItems("Sorting");
+			ViewColumn[] columns = { ViewColumn.WorkItem, ViewColumn.Description, ViewColumn.Estimate };
+			Preferences.Instance.ViewColumns.Clear();
+			foreach (ViewColumn column in columns)
+				Preferences.Instance.ViewColumns.Add(column);
+			Call(_form, "DisplayWorkItemList");
+
+			Call(_form, "bugListView_ColumnClick", _list, new ColumnClickEventArgs(2));
+			Assert.Equal(new string[] { "5", "8", "10" }, Column(2));
+			Call(_form, "bugListView_ColumnClick", _list, new ColumnClickEventArgs(2));
+			Assert.Equal(new string[] { "10", "8", "5" }, Column(2));
+			Preferences.Instance.ResetViewColumns();
+		}
+
+		[Fact]
+		public void ColumnsAreShownHiddenReorderedResetAndRemembered()
+		{
+			FolderWithItems("Columns");
+			Menu.MenuItemCollection view = ((MenuItem)Get(_form, "viewMenu")).MenuItems;
+			Preferences.Instance.ResetViewColumns();
+			Call(_form, "DisplayWorkItemList");
+
+			Call(_form, "editColumnSelect_Click", view[(int)ViewColumn.Estimate + 2], EventArgs.Empty);
+			Call(_form, "editColumnSelect_Click", view[(int)ViewColumn.Type + 2], EventArgs.Empty);
+			Assert.Equal("Estimate", _list.Columns[4].Text);
+			Assert.Equal(new string[] { "5", "10", "8" }, Column(4));
+
+			// Dragging the last header to the front: the list is rebuilt in the new order once the
+			// header has taken it, and the order is recorded.
+			_list.Columns[4].DisplayIndex = 0;
+			Call(_form, "bugListView_ColumnReordered", _list, new ColumnReorderedEventArgs(4, 0, _list.Columns[4]));
+			Application.DoEvents();
+			Assert.Equal("Estimate", _list.Columns[0].Text);
+			Assert.Equal(new object[] { ViewColumn.Estimate, ViewColumn.WorkItem, ViewColumn.Description, ViewColumn.Status, ViewColumn.AssignedTo },
+				Preferences.Instance.ViewColumns);
+			Assert.Contains(">Estimate<", System.IO.File.ReadAllText(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "WelveTec", "BugPad.config")));
+
+			((MenuItem)Get(_form, "viewReset")).PerformClick();
+			Assert.Equal("Type", _list.Columns[2].Text);
+			Assert.Equal(5, _list.Columns.Count);
+		}
+
+		[Fact]
+		public void SearchFolderConditionIsAppliedSavedPublishedAndNarrowedWhenNested()
+		{
+			TreeNode folder = FolderWithItems("Searched");
+			DataValue estimate = new DataValue();
+			estimate.EntityName = "WorkItem";
+			estimate.Path = "Estimate";
+			ConditionUIOf(NewFolder(folder, "Big", true)).Display(new GreaterThan(estimate, new Literal(6)));
+			TreeNode big = _tree.SelectedNode;
+			((Button)Get(_form, "applyFilterButton")).PerformClick();
+			Assert.Equal(new string[] { "Slow search", "Add export" }, Column(1));
+
+			((CheckBox)Get(_form, "allUsersCheckBox")).Checked = true;
+			((Button)Get(_form, "saveFilterButton")).PerformClick();
+			Assert.Equal(DBNull.Value, StoredFolder(big)["Owner"]);
+			Assert.Contains("Estimate", (string)StoredFolder(big)["SearchCriteria"]);
+
+			// A private search folder inside it filters its parent's items in memory.
+			ConditionUIOf(NewFolder(big, "Bigger", true)).Display(new GreaterThan(estimate, new Literal(9)));
+			TreeNode bigger = _tree.SelectedNode;
+			((CheckBox)Get(_form, "allUsersCheckBox")).Checked = false;
+			((Button)Get(_form, "saveFilterButton")).PerformClick();
+			Assert.Equal(UserInfo.CurrentUser, StoredFolder(bigger)["Owner"]);
+			Assert.Equal(new string[] { "Slow search" }, Column(1));
+		}
+
+		private WelveTec.Envalidate.UI.ConditionUI ConditionUIOf(TreeNode selected)
+		{
+			Assert.Same(selected, _tree.SelectedNode);
+			return (WelveTec.Envalidate.UI.ConditionUI)Get(_form, "conditionUI");
+		}
+
+		[Fact]
+		public void WorkItemsAreDraggedToAnotherFolderAndDeleted()
+		{
+			TreeNode target = NewFolder(_tree.Nodes[0], "Target", false);
+			TreeNode source = FolderWithItems("Source");
+			DataRow moved = (DataRow)_list.Items[0].Tag;
+			Drop(new DataRow[] { moved }, target);
+			Assert.Equal(new string[] { "Slow search", "Add export" }, Column(1));
+			Assert.Equal(1, LocalDataProvider.Instance.GetWorkItemsForFolder(FolderID(target)).WorkItem.Count);
+
+			_list.Items[0].Selected = true;
+			_list.Focus();
+			Application.DoEvents();
+			Answer(DialogResult.OK, delegate { Call(_form, "Delete"); });
+			Assert.Equal(new string[] { "Add export" }, Column(1));
+			Assert.Equal(1, LocalDataProvider.Instance.GetWorkItemsForFolder(FolderID(source)).WorkItem.Count);
+		}
+
+		[Fact]
+		public void SelectAllSummarisesTheSelection()
+		{
+			FolderWithItems("Summary");
+			((MenuItem)Get(_form, "editSelectAll")).PerformClick();
+			Assert.Equal(3, _list.SelectedItems.Count);
+			Assert.StartsWith(string.Join(Environment.NewLine, "Estimate: 23", "Elapsed: 6", "Remaining: 17", "Percent Complete: 26.09"),
+				((Label)Get(_form, "summaryLabel")).Text);
+		}
+	}
+}
