@@ -315,13 +315,20 @@ namespace WelveTec.Tests
 		}
 
 		[Fact]
-		public void SelectAllSummarisesTheSelection()
+		public void SelectAllSummarisesTheSelectionAndNoSelectionTheFolder()
 		{
+			string totals = string.Join(Environment.NewLine, "Estimate: 23", "Elapsed: 6", "Remaining: 17", "Percent Complete: 26.09");
 			FolderWithItems("Summary");
 			((MenuItem)Get(_form, "editSelectAll")).PerformClick();
 			Assert.Equal(3, _list.SelectedItems.Count);
-			Assert.StartsWith(string.Join(Environment.NewLine, "Estimate: 23", "Elapsed: 6", "Remaining: 17", "Percent Complete: 26.09"),
-				((Label)Get(_form, "summaryLabel")).Text);
+			Assert.StartsWith(totals, ((Label)Get(_form, "summaryLabel")).Text);
+
+			_list.Items[0].Selected = false;
+			Assert.StartsWith("Estimate: 18", ((Label)Get(_form, "summaryLabel")).Text);
+			// A details form saving a new item, with nothing selected in the list.
+			_list.SelectedItems.Clear();
+			Call(_form, "WorkItemSaved");
+			Assert.StartsWith(totals, ((Label)Get(_form, "summaryLabel")).Text);
 		}
 	}
 }

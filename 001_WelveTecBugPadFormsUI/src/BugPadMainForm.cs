@@ -3485,7 +3485,8 @@ namespace WelveTec.BugPadFormsUI
                 for (int i = _activeWorkItems.Count - 1; i >= 0; i--)
                     if (((DataRow)_activeWorkItems[i]).RowState == DataRowState.Detached)
                         _activeWorkItems.RemoveAt(i);
-                DisplayWorkItemSummary();
+                // The selection's summary, or the folder's when nothing is selected.
+                bugListView_SelectedIndexChanged(bugListView, EventArgs.Empty);
                 DisplayWorkItemCount();
             }
 		}
