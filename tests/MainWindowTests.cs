@@ -210,13 +210,22 @@ namespace WelveTec.Tests
 			estimate.Path = "Estimate";
 			big.Condition = new GreaterThan(estimate, new Literal(6));
 			big.ImageIndex = 3;
+			IList icons = Preferences.Instance.WorkItemIcons;
+			int color = Preferences.Instance.DefaultIconColor;
 			Preferences.Instance.WorkItemIcons = new ArrayList(new object[] { big });
 			Preferences.Instance.DefaultIconColor = 5;
+			try
+			{
+				FolderWithItems("Icons");
 
-			FolderWithItems("Icons");
-
-			Assert.Equal(new string[] { "Crash on start", "Slow search", "Add export" }, Column(1));
-			Assert.Equal(new int[] { 5, 3, 3 }, new int[] { _list.Items[0].ImageIndex, _list.Items[1].ImageIndex, _list.Items[2].ImageIndex });
+				Assert.Equal(new string[] { "Crash on start", "Slow search", "Add export" }, Column(1));
+				Assert.Equal(new int[] { 5, 3, 3 }, new int[] { _list.Items[0].ImageIndex, _list.Items[1].ImageIndex, _list.Items[2].ImageIndex });
+			}
+			finally
+			{
+				Preferences.Instance.WorkItemIcons = icons;
+				Preferences.Instance.DefaultIconColor = color;
+			}
 		}
 
 		[Fact]
