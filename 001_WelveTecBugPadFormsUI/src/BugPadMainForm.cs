@@ -2935,8 +2935,9 @@ namespace WelveTec.BugPadFormsUI
 
 		private void bugListView_ColumnReordered(object sender, ColumnReorderedEventArgs e)
 		{
-			// Rebuilds the list after a column has been dragged to a new position.
-			DisplayWorkItemList();
+			// Rebuilds the list after a column has been dragged to a new position, once the list has
+			// taken the new order (Mono reorders after this event, so clearing the columns now fails).
+			BeginInvoke((MethodInvoker) delegate { RecordViewColumns(); DisplayWorkItemList(); });
 		}
 
 		private void bugListView_ColumnClick(object sender, ColumnClickEventArgs e)
@@ -3484,7 +3485,8 @@ namespace WelveTec.BugPadFormsUI
                 for (int i = _activeWorkItems.Count - 1; i >= 0; i--)
                     if (((DataRow)_activeWorkItems[i]).RowState == DataRowState.Detached)
                         _activeWorkItems.RemoveAt(i);
-                DisplayWorkItemSummary();
+                // The selection's summary, or the folder's when nothing is selected.
+                bugListView_SelectedIndexChanged(bugListView, EventArgs.Empty);
                 DisplayWorkItemCount();
             }
 		}
