@@ -1298,11 +1298,12 @@ namespace WelveTec.BugPadFormsUI
 		public void MoveLocalDatabase( string newLocation )
 		{
 			// Get the offline connection string.
+			bool wasOffline = _offline;
 			if ( !_offline )
 			{
-				// When online this finds or creates the offline file, fills
-				// _offlineConnectionString and, as a side effect, leaves the provider offline with
-				// preferences reloaded.
+				// When online this finds or creates the offline file and fills
+				// _offlineConnectionString; it also switches to the offline file, so the mode is
+				// put back at the end.
 				GetSynchConnectionString( _dataSource, _databaseName );				
 			}
 
@@ -1327,6 +1328,7 @@ namespace WelveTec.BugPadFormsUI
 			Preferences.Instance.LocalDataStores.Remove( _dataSource + "." + _databaseName );
 			Preferences.Instance.LocalDataStores.Add( _dataSource + "." + _databaseName, _offlineConnectionString );
 			Preferences.Instance.SaveLocalPreferences();
+			SetOffline( wasOffline );
 		}
 
         /// <summary>
