@@ -1,0 +1,242 @@
+using System;
+using System.Collections;
+using System.Data;
+using System.IO;
+using System.IO.Compression;
+using System.Reflection;
+using System.Windows.Forms;
+using WelveTec.BugPadFormsUI;
+using Xunit;
+
+namespace WelveTec.Tests
+{
+	/// <summary>
+	/// A new user's compact database, made and opened by the login dialog's own steps, with the
+	/// main window created behind the library's evaluation notice.
+	/// </summary>
+	internal sealed class MainWindowSession : IDisposable
+	{
+		public readonly string Folder = Path.Combine(Path.GetTempPath(), "bugpad-" + Guid.NewGuid().ToString("N"));
+		public BugPadMainForm Window;
+
+		public MainWindowSession()
+		{
+			Directory.CreateDirectory(Folder);
+			// The offline copy goes to |DataDirectory|.
+			AppDomain.CurrentDomain.SetData("DataDirectory", Folder);
+			Login("Bugs.sdf", true);
+			// A rule set read by an earlier session is forgotten, as a new process would.
+			Call(Preferences.Instance, "CancelRuleChanges");
+			MessageBoxes.Dismiss(delegate { Window = new BugPadMainForm(); });
+		}
+
+		public void Dispose()
+		{
+			Window.Dispose();
+			Directory.Delete(Folder, true);
+		}
+
+		/// <summary>
+		/// Logs in to a file in the session folder, creating it first if asked.
+		/// </summary>
+		public string Login(string name, bool create)
+		{
+			string file = Path.Combine(Folder, name);
+			LoginForm login = new LoginForm();
+			if (create)
+				Assert.True((bool)Call(login, "CreateNewDatabase", true, false, file, "", "", ""));
+			Assert.True((bool)Call(login, "AttemptDataConnection", true, false, file, "", "", ""));
+			return file;
+		}
+
+		/// <summary>
+		/// Calls a non-public method; of overloads, the one taking as many arguments.
+		/// </summary>
+		public static object Call(object target, string method, params object[] arguments)
+		{
+			foreach (MethodInfo info in target.GetType().GetMethods(BindingFlags.Instance | BindingFlags.NonPublic))
+			{
+				if (info.Name == method && info.GetParameters().Length == arguments.Length)
+					return info.Invoke(target, arguments);
+			}
+			throw new MissingMethodException(method);
+		}
+
+		public static T Field<T>(object target, string name)
+		{
+			return (T)target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(target);
+		}
+
+		/// <summary>
+		/// Saves a folder and one work item in it: a Bug, Open and High, with one history note.
+		/// </summary>
+		public static BugPadDataSchema.WorkItemRow AddBug(string folderName, string description)
+		{
+			LocalDataProvider provider = LocalDataProvider.Instance;
+			BugPadDataSchema folders = provider.GetFolders();
+			Guid folderID = Guid.NewGuid();
+			DataRow folder = folders.Folder.NewRow();
+			folder["FolderID"] = folderID;
+			folder["FolderName"] = folderName;
+			folder["LastModified"] = DateTime.Now;
+			folders.Folder.Rows.Add(folder);
+			provider.SaveFolder(folders);
+
+			BugPadDataSchema data = new BugPadDataSchema();
+			BugPadDataSchema.WorkItemRow item = data.WorkItem.NewWorkItemRow();
+			item.WorkItemID = Guid.NewGuid();
+			item.WorkItemNo = provider.GetNextID().ToString();
+			item.FolderID = folderID;
+			item.Description = description;
+			item.TypeID = LookupManager.GetLookupKey("Bug", "WorkItemType");
+			item.StatusID = LookupManager.GetLookupKey("Open", "WorkItemStatus");
+			item.SeverityID = LookupManager.GetLookupKey("High", "WorkItemSeverity");
+			item.Estimate = 5;
+			item.Priority = 0;
+			item.Version = "1.0";
+			item.CreatedDate = DateTime.Now;
+			item.LastModified = provider.GetServerDateTime();
+			data.WorkItem.AddWorkItemRow(item);
+			data.WorkItemHistory.Rows.Add(Guid.NewGuid(), item.WorkItemID, DateTime.Now, @"{\rtf1 First note\par}");
+			provider.SaveWorkItem(data);
+			return item;
+		}
+	}
+
+	/// <summary>
+	/// Presses the default button of every message box shown while an action runs, as a user would.
+	/// </summary>
+	internal static class MessageBoxes
+	{
+		public static int Dismiss(MethodInvoker action)
+		{
+			int shown = 0;
+			using (Timer timer = new Timer())
+			{
+				timer.Interval = 200;
+				timer.Tick += delegate
+				{
+					foreach (Form form in new ArrayList(Application.OpenForms))
+					{
+						if (form.GetType().Name == "MessageBoxForm")
+						{
+							shown++;
+							form.Close();
+						}
+					}
+				};
+				timer.Start();
+				action();
+			}
+			return shown;
+		}
+	}
+
+	/// <summary>
+	/// The main window's File and Help jobs on a compact file.
+	/// </summary>
+	[Collection("LocalDataProvider")]
+	public class MainWindowFileTests : IDisposable
+	{
+		private readonly MainWindowSession _session = new MainWindowSession();
+
+		public void Dispose()
+		{
+			_session.Dispose();
+		}
+
+		[Fact]
+		public void ExportListWritesTheShownFolderAndSaveAsRtfItsItems()
+		{
+			MainWindowSession.AddBug("Project A", "Crash on start");
+			BugPadMainForm window = new BugPadMainForm();
+			window.Show();
+			string csv = Path.Combine(_session.Folder, "list.csv");
+
+			MainWindowSession.Call(window, "ExportListToCsv", csv);
+
+			Assert.Equal(new[] { "Work Item, Description, Type, Status, Assigned To", "1, Crash on start, Bug, Open, " }, File.ReadAllLines(csv));
+			// Save Work Item As writes what the item prints.
+			using (RichTextBoxPrinter printer = new RichTextBoxPrinter())
+			{
+				ListView list = MainWindowSession.Field<ListView>(window, "bugListView");
+				new WorkItemManager((BugPadDataSchema.WorkItemRow)list.Items[0].Tag).PrintWorkItem(printer);
+				string text = printer.RichTextBox.Text;
+				Assert.Contains("Folder: Project A", text);
+				Assert.Contains("Type:\tBug\tStatus:\tOpen", text);
+				Assert.Contains("Severity:\tHigh\tPriority:\t0", text);
+				Assert.Contains("First note", text);
+			}
+			window.Close();
+		}
+
+		[Fact]
+		public void SynchFileFillsANewUsersEmptyDatabaseAsItsOfflineStore()
+		{
+			MainWindowSession.AddBug("Project A", "Crash on start");
+			string synchFile = Path.Combine(_session.Folder, "master.xml");
+			LocalDataProvider.Instance.CreateSynchFile(DateTime.MinValue, synchFile);
+			_session.Login("Second.sdf", true);
+			DataSet data = new DataSet();
+			using (GZipStream stream = new GZipStream(File.OpenRead(synchFile), CompressionMode.Decompress))
+				data.ReadXml(stream);
+			Assert.Equal("Master", data.Tables["FileOperation"].Rows[0]["SourceDatabaseType"]);
+
+			// The steps of Update from Synch File for a master's file on an empty database.
+			Assert.True(LocalDataProvider.Instance.IsDatabaseEmpty());
+			LocalDataProvider.Instance.MarkAsOfflineDatabase();
+			LocalDataProvider.Instance.GoOffline(false);
+			MainWindowSession.Call(LocalDataProvider.Instance, "UpdateSynchDatabase", data);
+
+			Assert.True(LocalDataProvider.Instance.Offline);
+			Assert.Contains("Second-Offline.sdf", LocalDataProvider.Instance.OfflineDataStoreLocation());
+			Guid folderID = (Guid)LocalDataProvider.Instance.GetFolders().Folder.Rows[0]["FolderID"];
+			Assert.Equal("Crash on start", LocalDataProvider.Instance.GetWorkItemsForFolder(folderID).WorkItem[0].Description);
+		}
+
+		[Fact]
+		public void MovingTheOfflineStoreWhileOnlineStaysOnline()
+		{
+			LocalDataProvider.Instance.GoOffline(true);
+			LocalDataProvider.Instance.GoOnline();
+			string moved = Path.Combine(_session.Folder, "Moved.sdf");
+
+			LocalDataProvider.Instance.MoveLocalDatabase(moved);
+
+			Assert.True(File.Exists(moved));
+			Assert.False(LocalDataProvider.Instance.Offline);
+			Assert.NotEqual(0, LocalDataProvider.Instance.GetNextID());
+		}
+
+		[Fact]
+		public void LayoutIsRememberedOnExit()
+		{
+			BugPadMainForm window = new BugPadMainForm();
+			window.Show();
+			window.SetBounds(40, 50, 900, 600);
+			MainWindowSession.Field<Control>(window, "foldersTreeView").Width = 260;
+			window.Close();
+
+			window = new BugPadMainForm();
+			window.Show();
+			Assert.Equal(new System.Drawing.Point(40, 50), window.Location);
+			Assert.Equal(260, MainWindowSession.Field<Control>(window, "foldersTreeView").Width);
+			window.Close();
+		}
+
+		[Fact]
+		public void CheckForUpdatesRecordsTheRunningVersionUnlessANewerOneIsKnown()
+		{
+			string running = typeof(AboutScreen).Assembly.GetName().Version.ToString();
+			Preferences.Instance.LatestVersion = "";
+
+			Assert.Equal(1, MessageBoxes.Dismiss(AboutScreen.CheckForLatestVersion));
+			Preferences.Instance.LoadSystemPreferences();
+			Assert.Equal(running, Preferences.Instance.LatestVersion);
+
+			Preferences.Instance.LatestVersion = "99.0";
+			MessageBoxes.Dismiss(AboutScreen.CheckForLatestVersion);
+			Assert.Equal("99.0", Preferences.Instance.LatestVersion);
+		}
+	}
+}

@@ -1,0 +1,132 @@
+using System;
+using System.Data;
+using System.Windows.Forms;
+using WelveTec.BugPadFormsUI;
+using WelveTec.Envalidate;
+using WelveTec.Envalidate.ComparisonOperators;
+using WelveTec.Envalidate.UI;
+using Xunit;
+
+namespace WelveTec.Tests
+{
+	/// <summary>
+	/// Edit > Options on a compact file: what OK stores and what Cancel undoes.
+	/// </summary>
+	[Collection("LocalDataProvider")]
+	public class OptionsTests : IDisposable
+	{
+		private readonly MainWindowSession _session = new MainWindowSession();
+		private readonly PreferencesForm _form = new PreferencesForm();
+
+		public OptionsTests()
+		{
+			_form.Show();
+		}
+
+		public void Dispose()
+		{
+			_form.Dispose();
+			_session.Dispose();
+		}
+
+		private T Get<T>(string name)
+		{
+			return MainWindowSession.Field<T>(_form, name);
+		}
+
+		/// <summary>
+		/// Shows the control's tab, as the user does before clicking there.
+		/// </summary>
+		private T OnTab<T>(string name) where T : Control
+		{
+			T control = Get<T>(name);
+			Get<TabControl>("tabControl").SelectedTab = (TabPage)control.Parent;
+			return control;
+		}
+
+		private void Click(string button)
+		{
+			MainWindowSession.Call(_form, button + "_Click", null, EventArgs.Empty);
+		}
+
+		private static DataValue Field(string path)
+		{
+			DataValue value = new DataValue();
+			value.EntityName = "WorkItem";
+			value.Path = path;
+			return value;
+		}
+
+		/// <summary>
+		/// Adds a value to the Type list and renames it as the label edit does; returns its row.
+		/// </summary>
+		private int AddType(string name)
+		{
+			Click("addListItemButton");
+			ListView list = Get<ListView>("listItemsListView");
+			MainWindowSession.Call(_form, "listItemsListView_AfterLabelEdit", null, new LabelEditEventArgs(list.Items.Count - 1, name));
+			return list.Items.Count - 1;
+		}
+
+		[Fact]
+		public void OkStoresEveryTab()
+		{
+			Get<RadioButton>("promptAutoSynchRadioButton").Checked = true;
+			Get<CheckBox>("domainNameCheckBox").Checked = true;
+			Get<NumericUpDown>("attachmentSizeNumericUpDown").Value = 500;
+			Get<ComboBox>("imageComboBox").SelectedIndex = 2;
+			// The Blue rule moves to the top and gets a condition.
+			OnTab<ListView>("iconListView").Items[2].Selected = true;
+			Click("iconUpButton");
+			Click("iconUpButton");
+			Get<ConditionUI>("iconCondition").Display(new Equals(Field("Priority"), new Literal(1)));
+			// Type list: Bug, Feature, Task becomes Feature, Bug, Chore.
+			ListView list = OnTab<ListView>("listItemsListView");
+			AddType("Chore");
+			list.Items[0].Selected = true;
+			Click("itemDownButton");
+			list.Items[2].Selected = true;
+			Click("removeListItemButton");
+			OnTab<Button>("addDataRuleButton");
+			Click("addDataRuleButton");
+			Get<TextBox>("dataRuleNameTextBox").Text = "Estimate required";
+			Get<ConditionUI>("validCondition").Display(new GreaterThan(Field("Estimate"), new Literal(0)));
+			Get<ExpressionUI>("messageExpression").Display(new Literal("Bugs need an estimate"));
+
+			Click("okButton");
+
+			Preferences preferences = Preferences.Instance;
+			MainWindowSession.Call(preferences, "CancelRuleChanges");
+			preferences.LoadSystemPreferences();
+			Assert.Equal(SynchPolicy.Prompt, preferences.AutoSynchPolicy);
+			Assert.True(preferences.IncludeDomainInUserNames);
+			Assert.Equal(500, preferences.MaxAttachmentSize);
+			Assert.Equal(2, preferences.DefaultIconColor);
+			WorkItemIcon first = (WorkItemIcon)preferences.WorkItemIcons[0];
+			Assert.Equal(2, first.ImageIndex);
+			// The editor keeps numbers as decimals.
+			Assert.True(first.Condition.IsEquivalent(new Equals(Field("Priority"), new Literal(1m))));
+			ValidationRule rule = (ValidationRule)preferences.DataRules.ValidationRules[0];
+			Assert.Equal("Estimate required", rule.Name);
+			Assert.True(rule.ValidCondition.IsEquivalent(new GreaterThan(Field("Estimate"), new Literal(0m))));
+			Assert.True(rule.Message.IsEquivalent(new Literal("Bugs need an estimate")));
+			DataTable types = LocalDataProvider.Instance.GetLookups().Tables["WorkItemType"];
+			Assert.Equal(new object[] { 0, 1, true, false }, new[] { types.Select("TypeName = 'Feature'")[0]["ItemIndex"], types.Select("TypeName = 'Bug'")[0]["ItemIndex"],
+				types.Select("TypeName = 'Task'")[0]["Deleted"], types.Select("TypeName = 'Chore'")[0]["Deleted"] });
+		}
+
+		[Fact]
+		public void CancelUndoesListAndRuleEdits()
+		{
+			OnTab<ListView>("listItemsListView");
+			AddType("Chore");
+			Click("addDataRuleButton");
+
+			Click("cancelButton");
+
+			Assert.Equal(0, Preferences.Instance.DataRules.ValidationRules.Count);
+			Assert.Empty(LookupManager.GetLookupTable("WorkItemType").Select("TypeName = 'Chore'"));
+			Assert.Equal(3, LocalDataProvider.Instance.GetLookups().Tables["WorkItemType"].Rows.Count);
+		}
+	}
+}
