@@ -116,6 +116,17 @@ namespace WelveTec.Tests
 		}
 
 		[Fact]
+		public void OfflineOnlyTheUserTabIsLeft()
+		{
+			LocalDataProvider.Instance.GoOffline(true);
+			using (PreferencesForm form = new PreferencesForm())
+			{
+				TabControl.TabPageCollection pages = MainWindowSession.Field<TabControl>(form, "tabControl").TabPages;
+				Assert.Equal("userTabPage", ((TabPage)Assert.Single(pages)).Name);
+			}
+		}
+
+		[Fact]
 		public void CancelUndoesListAndRuleEdits()
 		{
 			OnTab<ListView>("listItemsListView");
@@ -124,7 +135,7 @@ namespace WelveTec.Tests
 
 			Click("cancelButton");
 
-			Assert.Equal(0, Preferences.Instance.DataRules.ValidationRules.Count);
+			Assert.Empty(Preferences.Instance.DataRules.ValidationRules);
 			Assert.Empty(LookupManager.GetLookupTable("WorkItemType").Select("TypeName = 'Chore'"));
 			Assert.Equal(3, LocalDataProvider.Instance.GetLookups().Tables["WorkItemType"].Rows.Count);
 		}

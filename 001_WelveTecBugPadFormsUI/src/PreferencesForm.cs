@@ -100,7 +100,7 @@ namespace WelveTec.BugPadFormsUI
 			{
 				// Only the page named userTabPage is kept, so these users can set only the
 				// synchronization policy.
-				foreach (TabPage page in tabControl.TabPages)
+				foreach (TabPage page in new ArrayList(tabControl.TabPages))
 				{
 					if (page.Name != "userTabPage")
 						tabControl.TabPages.Remove(page);
