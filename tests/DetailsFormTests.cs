@@ -202,7 +202,8 @@ namespace WelveTec.Tests
 			((RichTextBox)Get(form, "noteRichTextBox")).Text = "Seen on every start";
 			((TextBox)Get(form, "descriptionTextBox")).Text = "Crash with trace";
 			Call(form, "AddAttachment", file);
-			string number = ((TextBox)Get(form, "numberTextBox")).Text;
+			((RichTextBox)Get(form, "noteRichTextBox")).Text = "Seen again";
+			string number = Save(form, "Crash with trace");
 			form.Close();
 
 			form = Open(number);
@@ -211,7 +212,8 @@ namespace WelveTec.Tests
 			LocalDataProvider.Instance.GetAttachment(((BugPadDataSchema.AttachmentRow)attachments.Items[0].Tag).AttachmentID, copy);
 			form.Close();
 
-			Assert.Contains("Seen on every start", ((RichTextBox)Get(form, "historyRichTextBox")).Text);
+			Assert.Contains("Seen on every start", ((RichTextBox)Get(form, "historyRichTextBox")).Lines);
+			Assert.Contains("Seen again", ((RichTextBox)Get(form, "historyRichTextBox")).Lines);
 			Assert.Equal("trace.txt", attachments.Items[0].Text);
 			Assert.Equal("stack trace", File.ReadAllText(copy));
 		}

@@ -771,6 +771,9 @@ namespace WelveTec.BugPadFormsUI
 				historyRichTextBox.SelectedText = historyRow.RecordDateTime.ToString("g") + Environment.NewLine;
 				historyRichTextBox.SelectionStart = historyRichTextBox.TextLength;
 				historyRichTextBox.SelectedRtf = historyRow.Value;
+				// Mono leaves the box's last line unended after RTF goes in at the end, so text added
+				// next would be drawn over it; reading the RTF back in lays the lines out afresh.
+				historyRichTextBox.Rtf = historyRichTextBox.Rtf;
 			}
 		}
 
