@@ -67,10 +67,10 @@ namespace WelveTec.Tests
 	[Collection("LocalDataProvider")]
 	public class SqlServerTests
 	{
-		private const string Server = "(local)";
+		internal const string Server = "(local)";
 
 		// As LoginForm.CreateNewDatabase does: connect to the server, create the database, run the scripts, reopen.
-		private static string NewDatabase(bool integrated)
+		internal static string NewDatabase(bool integrated)
 		{
 			string name = "T" + Guid.NewGuid().ToString("N").Substring(0, 12);
 			LocalDataProvider.Initialize(false, integrated, Server, "", "bugs", "bugs", false);
@@ -94,7 +94,7 @@ namespace WelveTec.Tests
 			}
 		}
 
-		private static BugPadDataSchema NewWorkItem(Guid folderID, string description)
+		internal static BugPadDataSchema NewWorkItem(Guid folderID, string description)
 		{
 			LocalDataProvider provider = LocalDataProvider.Instance;
 			BugPadDataSchema data = provider.GetWorkItemsForFolder(folderID);

@@ -548,7 +548,8 @@ namespace SqlServerStandIn
 		{
 			if ( result.Columns.Count == 0 )
 			{
-				Done( reply, done, result.Affected < 0 ? (long?) null : result.Affected );
+				// Sent as an UPDATE (0xC5): the client counts the affected rows of any statement but a SELECT.
+				Done( reply, done, result.Affected < 0 ? (long?) null : result.Affected, 0xC5 );
 				return;
 			}
 			reply.ColumnMetadata( result.Columns );
@@ -560,10 +561,10 @@ namespace SqlServerStandIn
 			Done( reply, done, _fmtOnly ? 0 : result.Rows.Count );
 		}
 
-		private void Done( TokenWriter reply, byte done, long? count )
+		private void Done( TokenWriter reply, byte done, long? count, ushort command = 0xC1 )
 		{
 			_lastDone = reply.BaseStream.Position + 1;
-			reply.Done( done, 1, count );
+			reply.Done( done, 1, count, command );
 		}
 
 		#endregion

@@ -187,12 +187,12 @@ namespace SqlServerStandIn
 			} );
 		}
 
-		/// <summary>DONE (0xFD), DONEPROC (0xFE) or DONEINPROC (0xFF).</summary>
-		public void Done( byte token, ushort status, long? count )
+		/// <summary>DONE (0xFD), DONEPROC (0xFE) or DONEINPROC (0xFF); command is the statement's token (0xC1 SELECT).</summary>
+		public void Done( byte token, ushort status, long? count, ushort command = 0xC1 )
 		{
 			Write( token );
 			Write( (ushort) ( status | ( count.HasValue ? 0x10 : 0 ) ) );
-			Write( (ushort) 0xC1 );
+			Write( command );
 			Write( count ?? 0 );
 		}
 
