@@ -129,6 +129,21 @@ namespace WelveTec.Tests
 		}
 
 		[Fact]
+		public void SavingOverAnotherUsersChangeIsRefused()
+		{
+			SqlServerTests.NewDatabase(false);
+			SqlServerTests.NewWorkItem(Guid.Empty, "first");
+			BugPadDataSchema mine = LocalDataProvider.Instance.GetWorkItemsForFolder(Guid.Empty);
+			BugPadDataSchema theirs = LocalDataProvider.Instance.GetWorkItemsForFolder(Guid.Empty);
+			theirs.WorkItem[0].Description = "theirs";
+			LocalDataProvider.Instance.SaveWorkItem(theirs);
+
+			mine.WorkItem[0].Description = "mine";
+			Assert.Throws<DBConcurrencyException>(() => LocalDataProvider.Instance.SaveWorkItem(mine));
+			Assert.Equal("theirs", LocalDataProvider.Instance.GetWorkItemsForFolder(Guid.Empty).WorkItem[0].Description);
+		}
+
+		[Fact]
 		public void SynchFileFromTheMasterFillsAnEmptyServerDatabaseAsItsOfflineStore()
 		{
 			SqlServerTests.NewDatabase(false);
