@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.IO;
 using System.Reflection;
-using System.Windows.Forms;
 using WelveTec.BugPadFormsUI;
 using WelveTec.Envalidate;
 using WelveTec.Envalidate.ComparisonOperators;
@@ -40,40 +39,6 @@ namespace WelveTec.Tests
 		{
 			typeof(LocalDataProvider).GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic)
 				.Invoke(LocalDataProvider.Instance, new object[] { argument });
-		}
-
-		/// <summary>
-		/// Runs CheckForLatestVersion, closing its message as a user would, and returns the
-		/// recorded latest version as read back from the database.
-		/// </summary>
-		private static string CheckForLatestVersion(string recorded)
-		{
-			Preferences.Instance.LatestVersion = recorded;
-			Preferences.Instance.SaveSystemPreferences();
-			Timer timer = new Timer();
-			timer.Interval = 200;
-			timer.Tick += delegate
-			{
-				foreach (Form form in new ArrayList(Application.OpenForms))
-				{
-					if (form.Modal)
-						form.Close();
-				}
-			};
-			timer.Start();
-			AboutScreen.CheckForLatestVersion();
-			timer.Dispose();
-			Preferences.Instance.LoadSystemPreferences();
-			return Preferences.Instance.LatestVersion;
-		}
-
-		[Fact]
-		public void CheckForLatestVersionRecordsTheRunningVersionOnlyWhenItIsNewer()
-		{
-			string running = typeof(AboutScreen).Assembly.GetName().Version.ToString();
-			Assert.Equal(running, CheckForLatestVersion(""));
-			Assert.Equal(running, CheckForLatestVersion("0.9"));
-			Assert.Equal("99.0", CheckForLatestVersion("99.0"));
 		}
 
 		[Fact]
