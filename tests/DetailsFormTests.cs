@@ -9,6 +9,7 @@ using WelveTec.BugPadFormsUI;
 using WelveTec.Envalidate;
 using WelveTec.Envalidate.ComparisonOperators;
 using Xunit;
+using static WelveTec.Tests.MainWindowSession;
 
 namespace WelveTec.Tests
 {
@@ -24,16 +25,8 @@ namespace WelveTec.Tests
 		public DetailsFormFixture()
 		{
 			Directory.CreateDirectory(Folder);
-			string file = Path.Combine(Folder, "Bugs.sdf");
-			LocalDataProvider.Initialize(true, false, file, "", "", "", false);
-			DetailsFormTests.Call(LocalDataProvider.Instance, "CreateDatabase", "");
-			LocalDataProvider.Initialize(true, false, file, "", "", "", false);
-			DetailsFormTests.Call(LocalDataProvider.Instance, "InitialiseDatabase", false);
-			LocalDataProvider.Initialize(true, false, file, "", "", "", true);
-			LookupManager.LoadLookups();
-			Preferences.Instance.LoadSystemPreferences();
-			UserInfo.CurrentUser = Environment.UserName;
-			DetailsFormTests.Answer(delegate { MainForm = new BugPadMainForm(); MainForm.Show(); });
+			MainWindowSession.LogIn(Path.Combine(Folder, "Bugs.sdf"), true);
+			MessageBoxes.Dismiss(delegate { MainForm = new BugPadMainForm(); MainForm.Show(); });
 		}
 
 		public void Dispose()
@@ -57,44 +50,11 @@ namespace WelveTec.Tests
 		/// Runs an action while every message box is answered OK and every print preview closed, as
 		/// a user would; returns the previews' text.
 		/// </summary>
-		internal static IList Answer(MethodInvoker action)
+		private static IList Answer(MethodInvoker action)
 		{
 			ArrayList previews = new ArrayList();
-			Timer timer = new Timer();
-			timer.Interval = 50;
-			timer.Tick += delegate
-			{
-				foreach (Form form in new ArrayList(Application.OpenForms))
-				{
-					if (form.GetType().Name == "MessageBoxForm")
-						form.DialogResult = DialogResult.OK;
-					else if (form is PrintPreviewDialog)
-					{
-						previews.Add(((RichTextBoxPrinter)((PrintPreviewDialog)form).Document).RichTextBox.Text);
-						form.Close();
-					}
-				}
-			};
-			timer.Start();
-			try
-			{
-				action();
-			}
-			finally
-			{
-				timer.Dispose();
-			}
+			MessageBoxes.Answer(DialogResult.OK, action, previews);
 			return previews;
-		}
-
-		private static object Get(object owner, string name)
-		{
-			return owner.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(owner);
-		}
-
-		internal static object Call(object owner, string name, params object[] args)
-		{
-			return owner.GetType().GetMethod(name, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(owner, args);
 		}
 
 		/// <summary>

@@ -22,23 +22,12 @@ namespace WelveTec.Tests
 		{
 			Directory.CreateDirectory(_folder);
 			string file = Path.Combine(_folder, "Forms.sdf");
-			LocalDataProvider.Initialize(true, false, file, "", "", "", false);
-			Call("CreateDatabase", "");
-			LocalDataProvider.Initialize(true, false, file, "", "", "", false);
-			Call("InitialiseDatabase", false);
-			LocalDataProvider.Initialize(true, false, file, "", "", "", true);
-			Preferences.Instance.LoadSystemPreferences();
+			MainWindowSession.LogIn(file, true);
 		}
 
 		public void Dispose()
 		{
 			Directory.Delete(_folder, true);
-		}
-
-		private static void Call(string method, object argument)
-		{
-			typeof(LocalDataProvider).GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic)
-				.Invoke(LocalDataProvider.Instance, new object[] { argument });
 		}
 
 		[Fact]

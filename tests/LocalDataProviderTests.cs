@@ -28,13 +28,8 @@ namespace WelveTec.Tests
 			// The offline copy goes to |DataDirectory|.
 			AppDomain.CurrentDomain.SetData("DataDirectory", _folder);
 			_file = Path.Combine(_folder, "My Bugs.sdf");
-			// The steps of LoginForm.CreateNewDatabase for a file, then of AttemptDataConnection.
-			LocalDataProvider.Initialize(true, false, _file, "", "", "", false);
-			Call("CreateDatabase", "");
-			LocalDataProvider.Initialize(true, false, _file, "", "", "", false);
-			Call("InitialiseDatabase", false);
-			LocalDataProvider.Initialize(true, false, _file, "", "", "", true);
-			Preferences.Instance.LoadSystemPreferences();
+			// LoginForm.CreateNewDatabase for a file, then AttemptDataConnection.
+			MainWindowSession.LogIn(_file, true);
 			UserInfo.CurrentUser = "tester";
 		}
 
@@ -46,12 +41,6 @@ namespace WelveTec.Tests
 		private static LocalDataProvider Provider
 		{
 			get { return LocalDataProvider.Instance; }
-		}
-
-		private static void Call(string method, object argument)
-		{
-			typeof(LocalDataProvider).GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic)
-				.Invoke(Provider, new object[] { argument });
 		}
 
 		private static Guid AddFolder(string name, object parentID)

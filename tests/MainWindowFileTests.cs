@@ -42,11 +42,21 @@ namespace WelveTec.Tests
 		public string Login(string name, bool create)
 		{
 			string file = Path.Combine(Folder, name);
-			LoginForm login = new LoginForm();
-			if (create)
-				Assert.True((bool)Call(login, "CreateNewDatabase", true, false, file, "", "", ""));
-			Assert.True((bool)Call(login, "AttemptDataConnection", true, false, file, "", "", ""));
+			LogIn(file, create);
 			return file;
+		}
+
+		/// <summary>
+		/// Logs in to a compact file through the login dialog's own steps, creating it first if asked.
+		/// </summary>
+		public static void LogIn(string file, bool create)
+		{
+			using (LoginForm login = new LoginForm())
+			{
+				if (create)
+					Assert.True((bool)Call(login, "CreateNewDatabase", true, false, file, "", "", ""));
+				Assert.True((bool)Call(login, "AttemptDataConnection", true, false, file, "", "", ""));
+			}
 		}
 
 		/// <summary>
@@ -64,7 +74,12 @@ namespace WelveTec.Tests
 
 		public static T Field<T>(object target, string name)
 		{
-			return (T)target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(target);
+			return (T)Get(target, name);
+		}
+
+		public static object Get(object target, string name)
+		{
+			return target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(target);
 		}
 
 		/// <summary>
@@ -104,23 +119,42 @@ namespace WelveTec.Tests
 	}
 
 	/// <summary>
-	/// Presses the default button of every message box shown while an action runs, as a user would.
+	/// Answers every message box shown while an action runs, as a user would, and closes every print
+	/// preview, keeping the text it shows.
 	/// </summary>
 	internal static class MessageBoxes
 	{
+		/// <summary>
+		/// Presses OK on every message box; returns how many were shown.
+		/// </summary>
 		public static int Dismiss(MethodInvoker action)
 		{
-			int shown = 0;
+			return Answer(DialogResult.OK, action, new ArrayList());
+		}
+
+		/// <summary>
+		/// Answers every message box with the answer; returns how many were shown. The text of each
+		/// print preview shown goes into previews.
+		/// </summary>
+		public static int Answer(DialogResult answer, MethodInvoker action, IList previews)
+		{
+			ArrayList answered = new ArrayList();
 			using (Timer timer = new Timer())
 			{
-				timer.Interval = 200;
+				timer.Interval = 50;
 				timer.Tick += delegate
 				{
 					foreach (Form form in new ArrayList(Application.OpenForms))
 					{
 						if (form.GetType().Name == "MessageBoxForm")
 						{
-							shown++;
+							if (!answered.Contains(form))
+								answered.Add(form);
+							form.DialogResult = answer;
+						}
+						else if (form is PrintPreviewDialog)
+						{
+							previews.Add(((RichTextBoxPrinter)((PrintPreviewDialog)form).Document).RichTextBox.Text);
 							form.Close();
 						}
 					}
@@ -128,7 +162,7 @@ namespace WelveTec.Tests
 				timer.Start();
 				action();
 			}
-			return shown;
+			return answered.Count;
 		}
 	}
 

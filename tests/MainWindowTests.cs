@@ -9,6 +9,7 @@ using WelveTec.BugPadFormsUI;
 using WelveTec.Envalidate;
 using WelveTec.Envalidate.ComparisonOperators;
 using Xunit;
+using static WelveTec.Tests.MainWindowSession;
 
 namespace WelveTec.Tests
 {
@@ -23,11 +24,8 @@ namespace WelveTec.Tests
 
 		public MainWindowFixture()
 		{
-			LoginForm login = new LoginForm();
-			Assert.True((bool)MainWindowTests.Call(login, "CreateNewDatabase", true, false, File, "", "", ""));
-			Assert.True((bool)MainWindowTests.Call(login, "AttemptDataConnection", true, false, File, "", "", ""));
-			login.Dispose();
-			MainWindowTests.Answer(DialogResult.OK, delegate { Form = new BugPadMainForm(); Form.Show(); });
+			MainWindowSession.LogIn(File, true);
+			MessageBoxes.Dismiss(delegate { Form = new BugPadMainForm(); Form.Show(); });
 			Application.DoEvents();
 		}
 
@@ -52,40 +50,6 @@ namespace WelveTec.Tests
 			_form = program.Form;
 			_tree = (TreeView)Get(_form, "foldersTreeView");
 			_list = (ListView)Get(_form, "bugListView");
-		}
-
-		internal static object Get(object owner, string name)
-		{
-			return owner.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(owner);
-		}
-
-		internal static object Call(object owner, string name, params object[] args)
-		{
-			return owner.GetType().GetMethod(name, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(owner, args);
-		}
-
-		/// <summary>
-		/// Runs an action while every message box is answered as a user would.
-		/// </summary>
-		internal static void Answer(DialogResult answer, MethodInvoker action)
-		{
-			Timer timer = new Timer();
-			timer.Interval = 50;
-			timer.Tick += delegate
-			{
-				foreach (Form form in new ArrayList(Application.OpenForms))
-					if (form.GetType().Name == "MessageBoxForm")
-						form.DialogResult = answer;
-			};
-			timer.Start();
-			try
-			{
-				action();
-			}
-			finally
-			{
-				timer.Dispose();
-			}
 		}
 
 		/// <summary>
@@ -196,7 +160,7 @@ namespace WelveTec.Tests
 			_tree.Focus();
 			Application.DoEvents();
 			Guid id = FolderID(other);
-			Answer(DialogResult.OK, delegate { Call(_form, "Delete"); });
+			MessageBoxes.Dismiss(delegate { Call(_form, "Delete"); });
 			Assert.Null(other.TreeView);
 			Assert.Null(LocalDataProvider.Instance.GetFolders().Folder.Rows.Find(id));
 		}
@@ -318,7 +282,7 @@ namespace WelveTec.Tests
 			_list.Items[0].Selected = true;
 			_list.Focus();
 			Application.DoEvents();
-			Answer(DialogResult.OK, delegate { Call(_form, "Delete"); });
+			MessageBoxes.Dismiss(delegate { Call(_form, "Delete"); });
 			Assert.Equal(new string[] { "Add export" }, Column(1));
 			Assert.Equal(1, LocalDataProvider.Instance.GetWorkItemsForFolder(FolderID(source)).WorkItem.Count);
 		}

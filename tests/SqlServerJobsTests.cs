@@ -179,7 +179,7 @@ namespace WelveTec.Tests
 			{
 				BugPadMainForm window = MainWindow();
 				window.Show();
-				MainWindowTests.Answer(DialogResult.Yes, window.Close);
+				MessageBoxes.Answer(DialogResult.Yes, window.Close, new ArrayList());
 			}
 			finally
 			{
