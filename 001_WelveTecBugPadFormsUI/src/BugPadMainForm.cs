@@ -1711,11 +1711,12 @@ namespace WelveTec.BugPadFormsUI
 			// The help file is looked up beside the executable; if it is missing the command does
 			// nothing, otherwise Process.Start opens it with its shell association.
 			string helpFile = Application.StartupPath + System.IO.Path.DirectorySeparatorChar + "bugpadhelp.chm";
-			if(File.Exists(helpFile) && Environment.OSVersion.Platform == PlatformID.Unix)
-				// Mono cannot open a document by its association; xdg-open hands it to the desktop's viewer.
-				Process.Start("xdg-open", "\"" + helpFile + "\"");
-			else if(File.Exists(helpFile))
-				Process.Start(helpFile);
+			if(File.Exists(helpFile))
+				if(Environment.OSVersion.Platform == PlatformID.Unix)
+					// Mono cannot open a document by its association; xdg-open hands it to the desktop's viewer.
+					Process.Start("xdg-open", "\"" + helpFile + "\"");
+				else
+					Process.Start(helpFile);
 		}
 
 		private void filePageSetup_Click(object sender, EventArgs e)
