@@ -109,21 +109,9 @@ namespace System.Data.SqlServerCe
 		}
 
 		/// <summary>
-		/// Begins a transaction; Serializable takes the write lock at once, other levels on first write.
+		/// Begins a transaction (ReadCommitted unless given); Serializable takes the write lock at once,
+		/// other levels on first write.
 		/// </summary>
-		public new SqlCeTransaction BeginTransaction( IsolationLevel isolationLevel )
-		{
-			return new SqlCeTransaction( this, isolationLevel );
-		}
-
-		/// <summary>
-		/// Begins a ReadCommitted transaction.
-		/// </summary>
-		public new SqlCeTransaction BeginTransaction()
-		{
-			return new SqlCeTransaction( this, IsolationLevel.ReadCommitted );
-		}
-
 		protected override DbTransaction BeginDbTransaction( IsolationLevel isolationLevel )
 		{
 			return new SqlCeTransaction( this, isolationLevel == IsolationLevel.Unspecified ? IsolationLevel.ReadCommitted : isolationLevel );

@@ -17,9 +17,13 @@ namespace System.Data.SqlServerCe
 	{
 		private SqliteDataReader _inner;
 
+		// Per column of the current result: true for an expression (no declared type)
+		private bool[] _expression;
+
 		internal SqlCeDataReader( SqliteDataReader inner )
 		{
 			_inner = inner;
+			FindExpressions();
 		}
 
 		/// <summary>
@@ -99,7 +103,9 @@ namespace System.Data.SqlServerCe
 		/// </summary>
 		public override bool NextResult()
 		{
-			return SqlCeConnection.Run( () => _inner.NextResult() );
+			bool next = SqlCeConnection.Run( () => _inner.NextResult() );
+			FindExpressions();
+			return next;
 		}
 
 		/// <summary>
@@ -302,9 +308,18 @@ namespace System.Data.SqlServerCe
 			base.Dispose( disposing );
 		}
 
+		private void FindExpressions()
+		{
+			_expression = new bool[ _inner.FieldCount ];
+			for ( int i = 0; i < _expression.Length; i++ )
+			{
+				_expression[ i ] = _inner.GetDataTypeName( i ).Length == 0;
+			}
+		}
+
 		private bool IsExpression( int ordinal )
 		{
-			return _inner.GetDataTypeName( ordinal ).Length == 0;
+			return _expression[ ordinal ];
 		}
 	}
 }

@@ -55,15 +55,6 @@ namespace System.Data.SqlServerCe
 		};
 
 		/// <summary>
-		/// Returns the SQLite text for a T-SQL text of one or more statements; an empty string when the
-		/// text holds nothing but white space and comments.
-		/// </summary>
-		public static string Translate( string sql )
-		{
-			return Translate( sql, null );
-		}
-
-		/// <summary>
 		/// Returns the SQLite text for a T-SQL text, where the literals 'True' and 'False' compared
 		/// with one of the named bit columns become 1 and 0, as SQL Server converts them.
 		/// </summary>
