@@ -30,11 +30,10 @@ namespace WelveTec.Envalidate
 			ArrayList result = new ArrayList();
 			foreach (object item in items)
 			{
-				context.Entities[_entityName] = item;
 				bool holds;
 				try
 				{
-					holds = _condition == null || _condition.Evaluate(context);
+					holds = _condition == null || ModelHelper.EvaluateWith(_condition, context, _entityName, item);
 				}
 				catch (EnvalidateBaseException)
 				{

@@ -219,5 +219,35 @@ namespace WelveTec.Envalidate
 			}
 			return first.Equals(second);
 		}
+
+		/// <summary>
+		/// Evaluates the condition with the item bound as the named entity (when there is a name), then
+		/// puts back what the entity was before.
+		/// </summary>
+		internal static bool EvaluateWith(ICondition condition, IContext context, string entityName, object item)
+		{
+			bool named = entityName.Length > 0;
+			bool hadEntity = named && context.Entities.Contains(entityName);
+			object previous = hadEntity ? context.Entities[entityName] : null;
+			if (named)
+			{
+				context.Entities[entityName] = item;
+			}
+			try
+			{
+				return condition.Evaluate(context);
+			}
+			finally
+			{
+				if (hadEntity)
+				{
+					context.Entities[entityName] = previous;
+				}
+				else if (named)
+				{
+					context.Entities.Remove(entityName);
+				}
+			}
+		}
 	}
 }

@@ -112,7 +112,7 @@ namespace WelveTec.Utilities
 			{
 				Type type = value.GetType();
 				writer.WriteAttributeString("type", GetTypeName(type));
-				if (IsText(type))
+				if (TypeChecker.TypeIsAtomic(type))
 				{
 					writer.WriteString(ToText(value));
 				}
@@ -155,7 +155,7 @@ namespace WelveTec.Utilities
 			{
 				return ResolveType(element.InnerText);
 			}
-			if (IsText(type))
+			if (TypeChecker.TypeIsAtomic(type))
 			{
 				return FromText(type, element.InnerText);
 			}
@@ -227,12 +227,6 @@ namespace WelveTec.Utilities
 				}
 			}
 			return elements;
-		}
-
-		private static bool IsText(Type type)
-		{
-			return type.IsPrimitive || type.IsEnum || type == typeof(string) || type == typeof(decimal) ||
-				type == typeof(DateTime) || type == typeof(TimeSpan) || type == typeof(Guid);
 		}
 
 		private static string ToText(object value)

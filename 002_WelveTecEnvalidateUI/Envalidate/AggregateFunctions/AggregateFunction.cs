@@ -77,6 +77,14 @@ namespace WelveTec.Envalidate.AggregateFunctions
 		protected abstract object Aggregate(IList values);
 
 		/// <summary>
+		/// The type of the field value of one element, unless the function gives another.
+		/// </summary>
+		public override MemberProvider GetReturnType(IContext context)
+		{
+			return GetFieldType(context);
+		}
+
+		/// <summary>
 		/// Gets the type of the field value of one element.
 		/// </summary>
 		protected MemberProvider GetFieldType(IContext context)

@@ -113,14 +113,6 @@ namespace WelveTec.Envalidate.AggregateFunctions
 		{
 			return values.Count == 0 ? null : values[0];
 		}
-
-		/// <summary>
-		/// The type of the field.
-		/// </summary>
-		public override MemberProvider GetReturnType(IContext context)
-		{
-			return GetFieldType(context);
-		}
 	}
 
 	/// <summary>
@@ -142,14 +134,6 @@ namespace WelveTec.Envalidate.AggregateFunctions
 		protected override object Aggregate(IList values)
 		{
 			return values.Count == 0 ? null : values[values.Count - 1];
-		}
-
-		/// <summary>
-		/// The type of the field.
-		/// </summary>
-		public override MemberProvider GetReturnType(IContext context)
-		{
-			return GetFieldType(context);
 		}
 	}
 
@@ -173,14 +157,6 @@ namespace WelveTec.Envalidate.AggregateFunctions
 		{
 			return Extreme(values, 1);
 		}
-
-		/// <summary>
-		/// The type of the field.
-		/// </summary>
-		public override MemberProvider GetReturnType(IContext context)
-		{
-			return GetFieldType(context);
-		}
 	}
 
 	/// <summary>
@@ -202,14 +178,6 @@ namespace WelveTec.Envalidate.AggregateFunctions
 		protected override object Aggregate(IList values)
 		{
 			return Extreme(values, -1);
-		}
-
-		/// <summary>
-		/// The type of the field.
-		/// </summary>
-		public override MemberProvider GetReturnType(IContext context)
-		{
-			return GetFieldType(context);
 		}
 	}
 

@@ -54,32 +54,7 @@ namespace WelveTec.Envalidate.LogicOperators
 		/// </summary>
 		protected bool Test(object item, IContext context, bool withoutCondition)
 		{
-			if (_condition == null)
-			{
-				return withoutCondition;
-			}
-			bool named = _entityName.Length > 0;
-			bool hadEntity = named && context.Entities.Contains(_entityName);
-			object previous = hadEntity ? context.Entities[_entityName] : null;
-			if (named)
-			{
-				context.Entities[_entityName] = item;
-			}
-			try
-			{
-				return _condition.Evaluate(context);
-			}
-			finally
-			{
-				if (hadEntity)
-				{
-					context.Entities[_entityName] = previous;
-				}
-				else if (named)
-				{
-					context.Entities.Remove(_entityName);
-				}
-			}
+			return _condition == null ? withoutCondition : ModelHelper.EvaluateWith(_condition, context, _entityName, item);
 		}
 	}
 
