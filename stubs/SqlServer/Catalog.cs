@@ -232,13 +232,20 @@ namespace SqlServerStandIn
 		}
 
 		/// <summary>
+		/// True when the catalog has the role (names compare without regard to case).
+		/// </summary>
+		public bool HasRole( string role )
+		{
+			return Roles().Exists( r => string.Equals( r, role, StringComparison.OrdinalIgnoreCase ) );
+		}
+
+		/// <summary>
 		/// IS_MEMBER: 1 when the login's user is in the role directly or through other roles (or the settings
 		/// make the login a member), 0 when not, null when there is no such role.
 		/// </summary>
 		public int? IsMember( string login, string role, IEnumerable<string> settingsRoles )
 		{
-			List<string> roles = Roles();
-			if ( !roles.Exists( r => string.Equals( r, role, StringComparison.OrdinalIgnoreCase ) ) )
+			if ( !HasRole( role ) )
 				return null;
 			HashSet<string> held = new HashSet<string>( settingsRoles, StringComparer.OrdinalIgnoreCase ) { UserOf( login ), "public" };
 			List<object[]> members = Execute( "SELECT RoleName, MemberName FROM sysmembers", null ).Rows;

@@ -478,7 +478,7 @@ namespace SqlServerStandIn
 			if ( ( m = Regex.Match( sql, @"^(?:CREATE\s+ROLE\s+\[?([^\]\s]+)\]?(?:\s+AUTHORIZATION\s+\S+)?|(?:EXEC(?:UTE)?\s+)?sp_addrole\s+(?:@rolename\s*=\s*)?N?'([^']+)'.*)$", Options ) ).Success )
 			{
 				string role = m.Groups[ 1 ].Success ? m.Groups[ 1 ].Value : m.Groups[ 2 ].Value;
-				if ( _catalog.Roles().Exists( r => string.Equals( r, role, StringComparison.OrdinalIgnoreCase ) ) )
+				if ( _catalog.HasRole( role ) )
 					throw new SqlError( 15023, "User, group, or role '" + role + "' already exists in the current database." );
 				_catalog.AddRole( role );
 				Done( reply, done, null );

@@ -110,7 +110,8 @@ namespace SqlServerStandIn
 	{
 		/// <summary>SQL_Latin1_General_CP1_CI_AS.</summary>
 		public static readonly byte[] Collation = { 0x09, 0x04, 0xD0, 0x00, 0x34 };
-		private static readonly DateTime BaseDate = new DateTime( 1900, 1, 1 );
+		/// <summary>Day 0 of TDS dates.</summary>
+		public static readonly DateTime BaseDate = new DateTime( 1900, 1, 1 );
 
 		public TokenWriter() : base( new MemoryStream(), Encoding.Unicode )
 		{
@@ -379,7 +380,7 @@ namespace SqlServerStandIn
 						case 0x6D: return length == 8 ? BitConverter.ToDouble( data, 0 ) : BitConverter.ToSingle( data, 0 );
 						case 0x24: return new Guid( data );
 						default:
-							DateTime date = new DateTime( 1900, 1, 1 ).AddDays( BitConverter.ToInt32( data, 0 ) );
+							DateTime date = TokenWriter.BaseDate.AddDays( BitConverter.ToInt32( data, 0 ) );
 							return date.AddMilliseconds( Math.Round( BitConverter.ToUInt32( data, 4 ) * 10 / 3.0 ) );
 					}
 				case 0xE7: case 0xEF: case 0xA7: case 0xAF: case 0xA5: case 0xAD:
