@@ -134,7 +134,7 @@ namespace WelveTec.Tests
 
 		/// <summary>
 		/// Answers every message box with the answer; returns how many were shown. The text of each
-		/// print preview shown goes into previews.
+		/// print preview shown goes into previews, or the title of a list's preview.
 		/// </summary>
 		public static int Answer(DialogResult answer, MethodInvoker action, IList previews)
 		{
@@ -154,7 +154,8 @@ namespace WelveTec.Tests
 						}
 						else if (form is PrintPreviewDialog)
 						{
-							previews.Add(((RichTextBoxPrinter)((PrintPreviewDialog)form).Document).RichTextBox.Text);
+							System.Drawing.Printing.PrintDocument document = ((PrintPreviewDialog)form).Document;
+							previews.Add(document is ListViewPrinter ? ((ListViewPrinter)document).TitleText : ((RichTextBoxPrinter)document).RichTextBox.Text);
 							form.Close();
 						}
 					}

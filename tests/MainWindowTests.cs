@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Data;
 using System.Drawing;
+using System.Drawing.Printing;
 using System.IO;
 using System.Reflection;
 using System.Windows.Forms;
@@ -195,17 +196,19 @@ namespace WelveTec.Tests
 		[Fact]
 		public void ColumnClickSortsAscendingThenDescendingAndNumbersAsNumbers()
 		{
-			FolderWithItems("Sorting");
-			ViewColumn[] columns = { ViewColumn.WorkItem, ViewColumn.Description, ViewColumn.Estimate };
+			AddWorkItem(FolderID(FolderWithItems("Sorting")), "Port to Mono", 20, 4);
+			ViewColumn[] columns = { ViewColumn.WorkItem, ViewColumn.Description, ViewColumn.Estimate, ViewColumn.Remaining };
 			Preferences.Instance.ViewColumns.Clear();
 			foreach (ViewColumn column in columns)
 				Preferences.Instance.ViewColumns.Add(column);
 			Call(_form, "DisplayWorkItemList");
 
 			Call(_form, "bugListView_ColumnClick", _list, new ColumnClickEventArgs(2));
-			Assert.Equal(new string[] { "5", "8", "10" }, Column(2));
+			Assert.Equal(new string[] { "5", "8", "10", "20" }, Column(2));
 			Call(_form, "bugListView_ColumnClick", _list, new ColumnClickEventArgs(2));
-			Assert.Equal(new string[] { "10", "8", "5" }, Column(2));
+			Assert.Equal(new string[] { "20", "10", "8", "5" }, Column(2));
+			Call(_form, "bugListView_ColumnClick", _list, new ColumnClickEventArgs(3));
+			Assert.Equal(new string[] { "3", "6", "8", "16" }, Column(3));
 			Preferences.Instance.ResetViewColumns();
 		}
 
@@ -261,6 +264,44 @@ namespace WelveTec.Tests
 			((Button)Get(_form, "saveFilterButton")).PerformClick();
 			Assert.Equal(UserInfo.CurrentUser, StoredFolder(bigger)["Owner"]);
 			Assert.Equal(new string[] { "Slow search" }, Column(1));
+		}
+
+		[Fact]
+		public void IncompleteSearchConditionIsReportedAndTheProgramGoesOn()
+		{
+			TreeNode folder = FolderWithItems("Incomplete");
+			// <None> = <None>, as a new comparison stands before its sides are chosen.
+			ConditionUIOf(NewFolder(folder, "Broken", true)).Display(new WelveTec.Envalidate.ComparisonOperators.Equals(new DataValue(), new DataValue()));
+			Assert.Equal(1, MessageBoxes.Dismiss(delegate { ((Button)Get(_form, "applyFilterButton")).PerformClick(); }));
+		}
+
+		[Fact]
+		public void PrintPreviewsOpenBeforePageSetupAndPageSetupKeepsTheMargins()
+		{
+			FolderWithItems("Printing");
+			_list.Items[0].Selected = true;
+			((BugPadDataSchema.WorkItemRow)_list.Items[0].Tag).Priority = 1;
+			ArrayList previews = new ArrayList();
+			Assert.Equal(0, MessageBoxes.Answer(DialogResult.OK, ((MenuItem)Get(_form, "filePrintWorkItem")).PerformClick, previews));
+			Assert.Equal(0, MessageBoxes.Answer(DialogResult.OK, ((MenuItem)Get(_form, "filePrintList")).PerformClick, previews));
+			Assert.Contains("Crash on start", (string)previews[0]);
+			Assert.Equal("Printing", previews[1]);
+
+			// File > Page Setup, OK without changes, twice.
+			PageSetupDialog pageSetup = (PageSetupDialog)Get(_form, "pageSetupDialog");
+			for (int i = 0; i < 2; i++)
+				using (Timer timer = new Timer())
+				{
+					timer.Tick += delegate
+					{
+						foreach (Form form in new ArrayList(Application.OpenForms))
+							if (form.Text == "Page Setup")
+								form.DialogResult = DialogResult.OK;
+					};
+					timer.Start();
+					((MenuItem)Get(_form, "filePageSetup")).PerformClick();
+				}
+			Assert.Equal(new Margins(50, 100, 100, 100), pageSetup.PageSettings.Margins);
 		}
 
 		private WelveTec.Envalidate.UI.ConditionUI ConditionUIOf(TreeNode selected)

@@ -116,6 +116,37 @@ namespace WelveTec.Tests
 		}
 
 		[Fact]
+		public void NumberTypedIntoAConditionIsStored()
+		{
+			OnTab<Button>("addDataRuleButton");
+			Click("addDataRuleButton");
+			ConditionUI condition = Get<ConditionUI>("validCondition");
+			condition.Display(new LessOrEqual(Field("Priority"), new Literal(0)));
+			// 5 typed over the literal's 0.
+			TextBox box = Find<TextBox>(Find<NumericUpDown>(condition));
+			box.Focus();
+			box.SelectAll();
+			box.SelectedText = "5";
+
+			Click("okButton");
+
+			MainWindowSession.Call(Preferences.Instance, "CancelRuleChanges");
+			ValidationRule rule = (ValidationRule)Preferences.Instance.DataRules.ValidationRules[0];
+			Assert.True(rule.ValidCondition.IsEquivalent(new LessOrEqual(Field("Priority"), new Literal(5m))));
+		}
+
+		private static T Find<T>(Control parent) where T : Control
+		{
+			foreach (Control control in parent.Controls)
+			{
+				T found = control as T ?? Find<T>(control);
+				if (found != null)
+					return found;
+			}
+			return null;
+		}
+
+		[Fact]
 		public void OfflineOnlyTheUserTabIsLeft()
 		{
 			LocalDataProvider.Instance.GoOffline(true);

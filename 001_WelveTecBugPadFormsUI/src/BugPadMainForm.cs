@@ -1733,10 +1733,10 @@ namespace WelveTec.BugPadFormsUI
 			// Kept so the margins can be put back if the dialog is cancelled.
 			Margins margins = pageSetupDialog.PageSettings.Margins;
 
-			// In metric regions the margins are converted from display units (hundredths of an
-			// inch) to tenths of a millimetre before showing the dialog; e.g. a 50 display-unit
-			// margin becomes 127.
-			if (RegionInfo.CurrentRegion.IsMetric)
+			// In metric regions Windows' dialog takes the margins in tenths of a millimetre, so they
+			// are converted from display units (hundredths of an inch) before showing it; e.g. a 50
+			// display-unit margin becomes 127. Mono's dialog converts display units itself.
+			if (RegionInfo.CurrentRegion.IsMetric && Type.GetType("Mono.Runtime") == null)
 				pageSetupDialog.PageSettings.Margins = PrinterUnitConvert.Convert(pageSetupDialog.PageSettings.Margins, PrinterUnit.Display, PrinterUnit.TenthsOfAMillimeter);			
 
 			DialogResult result = pageSetupDialog.ShowDialog(this);
@@ -2133,9 +2133,10 @@ namespace WelveTec.BugPadFormsUI
                     else if (IsSearchFolderRow(CurrentFolderRow))
                         listViewPrinter.TitleText = (string) CurrentFolderRow["SearchFolderName"];
 
-                    // Page and printer settings come from the Page Setup dialog.
-                    listViewPrinter.DefaultPageSettings = pageSetupDialog.PageSettings;
-                    listViewPrinter.PrinterSettings = pageSetupDialog.PrinterSettings;
+                    // Page and printer settings come from the Page Setup dialog, or are the
+                    // defaults before it has been used.
+                    listViewPrinter.DefaultPageSettings = pageSetupDialog.PageSettings ?? new PageSettings();
+                    listViewPrinter.PrinterSettings = pageSetupDialog.PrinterSettings ?? new PrinterSettings();
                     // The printer renders bugListView as currently shown, so the columns and order
                     // on screen are what gets printed.
                     printPreviewDialog.Document = listViewPrinter;
@@ -2189,8 +2190,8 @@ namespace WelveTec.BugPadFormsUI
                     printWorkItemManager.Dispose();
                 }
 
-                printer.DefaultPageSettings = pageSetupDialog.PageSettings;
-                printer.PrinterSettings = pageSetupDialog.PrinterSettings;
+                printer.DefaultPageSettings = pageSetupDialog.PageSettings ?? new PageSettings();
+                printer.PrinterSettings = pageSetupDialog.PrinterSettings ?? new PrinterSettings();
                 printPreviewDialog.Document = (PrintDocument)printer;
                 printPreviewDialog.ShowDialog(this);
             }
@@ -2542,7 +2543,7 @@ namespace WelveTec.BugPadFormsUI
 				// the count and summary are not refreshed in that case.
 				PopulateWorkItems();
 			}
-			catch(System.Data.SqlClient.SqlException exc)
+			catch(System.Data.Common.DbException exc)
 			{
 				summaryLabel.Text = exc.Message;
 				return;
@@ -2667,7 +2668,7 @@ namespace WelveTec.BugPadFormsUI
 				// Guid.Empty when the search folders sit under the root.
 				_workItemDataSet = LocalDataProvider.Instance.GetWorkItemsForSearchFolder(GetParentFolderID(), condition);
 			}
-			catch (System.Data.SqlClient.SqlException sqlException)
+			catch (System.Data.Common.DbException sqlException)
 			{
                 // On a SQL error the message is shown and the previous _workItemDataSet and active
                 // list are kept.

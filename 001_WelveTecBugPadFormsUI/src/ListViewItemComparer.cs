@@ -81,7 +81,8 @@ namespace WelveTec.BugPadFormsUI
                 else if (((ViewColumn)Preferences.Instance.ViewColumns[sortColumn] == ViewColumn.Estimate) ||
                     ((ViewColumn)Preferences.Instance.ViewColumns[sortColumn] == ViewColumn.Complete) ||
                     ((ViewColumn)Preferences.Instance.ViewColumns[sortColumn] == ViewColumn.Priority) ||
-                    ((ViewColumn)Preferences.Instance.ViewColumns[sortColumn] == ViewColumn.Elapsed))
+                    ((ViewColumn)Preferences.Instance.ViewColumns[sortColumn] == ViewColumn.Elapsed) ||
+                    ((ViewColumn)Preferences.Instance.ViewColumns[sortColumn] == ViewColumn.Remaining))
                 {
                     // Empty or unparseable figures become decimal.MinValue, so they collate
                     // together below every real number, including negatives.

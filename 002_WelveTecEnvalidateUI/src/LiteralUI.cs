@@ -1013,6 +1013,11 @@ namespace WelveTec.Envalidate.UI
 					_literal.Value = ((NumericUpDown)_editControl).Value;
 				else
 					_literal.Value = 0;
+				// Mono's NumericUpDown has not yet parsed typed text into Value when the text
+				// changes, so a typed number in range is read from the text itself.
+				decimal typed;
+				if (decimal.TryParse(_editControl.Text, out typed) && typed >= ((NumericUpDown)_editControl).Minimum && typed <= ((NumericUpDown)_editControl).Maximum)
+					_literal.Value = typed;
 			}
 			else if (_editControl is TimeSpanUI)
 			{
