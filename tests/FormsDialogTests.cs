@@ -1,7 +1,4 @@
 using System;
-using System.Collections;
-using System.Linq;
-using System.Windows.Forms;
 using WelveTec.BugPadFormsUI;
 using Xunit;
 
@@ -33,20 +30,6 @@ namespace WelveTec.Tests
 			finally
 			{
 				Preferences.Instance.LastSynchFileExport = lastExport;
-			}
-		}
-
-		[Fact]
-		public void ShowConflictsShowsTheFormWithTheIds()
-		{
-			Guid first = Guid.NewGuid();
-			Guid second = Guid.NewGuid();
-			using (ConflictsForm form = new ConflictsForm())
-			{
-				form.ShowConflicts(new ArrayList(new object[] { first, second }));
-				Assert.True(form.Visible);
-				Assert.Equal(new object[] { first, second }, form.Controls.OfType<ListBox>().Single().Items.Cast<object>());
-				form.Close();
 			}
 		}
 	}

@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using System.Data;
 using System.IO;
-using System.IO.Compression;
+using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using WelveTec.BugPadFormsUI;
@@ -206,27 +206,48 @@ namespace WelveTec.Tests
 		}
 
 		[Fact]
-		public void SynchFileFillsANewUsersEmptyDatabaseAsItsOfflineStore()
+		public void SynchFileFromAMasterTurnsANewUsersEmptyFileIntoItsOfflineStore()
 		{
 			MainWindowSession.AddBug("Project A", "Crash on start");
 			string synchFile = Path.Combine(_session.Folder, "master.xml");
 			LocalDataProvider.Instance.CreateSynchFile(DateTime.MinValue, synchFile);
 			_session.Login("Second.sdf", true);
-			DataSet data = new DataSet();
-			using (GZipStream stream = new GZipStream(File.OpenRead(synchFile), CompressionMode.Decompress))
-				data.ReadXml(stream);
-			Assert.Equal("Master", data.Tables["FileOperation"].Rows[0]["SourceDatabaseType"]);
+			Preferences.Instance.LastImportSynchFileName = synchFile;
 
-			// The steps of Update from Synch File for a master's file on an empty database.
-			Assert.True(LocalDataProvider.Instance.IsDatabaseEmpty());
-			LocalDataProvider.Instance.MarkAsOfflineDatabase();
-			LocalDataProvider.Instance.GoOffline(false);
-			MainWindowSession.Call(LocalDataProvider.Instance, "UpdateSynchDatabase", data);
+			// File > Update from Synch File, opening the file offered.
+			using (Timer open = new Timer())
+			{
+				open.Tick += delegate
+				{
+					foreach (Form form in new ArrayList(Application.OpenForms))
+						foreach (Button button in form.Controls.OfType<Button>().Where(b => b.Text == "Open").ToArray())
+							button.PerformClick();
+				};
+				open.Start();
+				Assert.Equal(1, MessageBoxes.Dismiss(MainWindowSession.Field<MenuItem>(_session.Window, "fileUpdateFromSynchFile").PerformClick));
+			}
 
+			Assert.Equal("Working Offline", MainWindowSession.Field<StatusBarPanel>(_session.Window, "connectionPanel").Text);
+			Assert.True(MainWindowSession.Field<MenuItem>(_session.Window, "fileWorkOffline").Checked);
+			Assert.False(MainWindowSession.Field<MenuItem>(_session.Window, "fileSynchOfflineData").Enabled);
+			Assert.Empty(Directory.GetFiles(_session.Folder, "*-Offline.sdf"));
+			_session.Login("Second.sdf", false);
 			Assert.True(LocalDataProvider.Instance.Offline);
-			Assert.Contains("Second-Offline.sdf", LocalDataProvider.Instance.OfflineDataStoreLocation());
 			Guid folderID = (Guid)LocalDataProvider.Instance.GetFolders().Folder.Rows[0]["FolderID"];
 			Assert.Equal("Crash on start", LocalDataProvider.Instance.GetWorkItemsForFolder(folderID).WorkItem[0].Description);
+		}
+
+		[Fact]
+		public void ConflictsAreListedByNumberAndDescriptionAndDeletionsByTheirIds()
+		{
+			Guid item = MainWindowSession.AddBug("Project A", "Crash on start").WorkItemID;
+			Guid deleted = Guid.NewGuid();
+			using (ConflictsForm form = new ConflictsForm())
+			{
+				form.ShowConflicts(new ArrayList(new object[] { item, deleted }));
+				Assert.True(form.Visible);
+				Assert.Equal(new object[] { "1 - Crash on start", deleted }, MainWindowSession.Field<ListBox>(form, "conflictsListBox").Items.Cast<object>());
+			}
 		}
 
 		[Fact]

@@ -129,6 +129,19 @@ namespace WelveTec.Tests
 		}
 
 		[Fact]
+		public void GoingOnlineAndSynchronisingKeepTheSessionsOwnLogin()
+		{
+			Login(SqlServerTests.NewDatabase(false), "bugs", false);
+			LocalDataProvider.Instance.GoOffline(true);
+			LocalDataProvider.Instance.GoOnline();
+			Assert.True(Permitted(PermissionType.WorkItemEdit));
+
+			using (BugPadMainForm window = MainWindow())
+				Assert.Equal(1, MessageBoxes.Dismiss(MainWindowSession.Field<MenuItem>(window, "fileSynchOfflineData").PerformClick));
+			Assert.True(Permitted(PermissionType.WorkItemEdit));
+		}
+
+		[Fact]
 		public void SavingOverAnotherUsersChangeIsRefused()
 		{
 			SqlServerTests.NewDatabase(false);

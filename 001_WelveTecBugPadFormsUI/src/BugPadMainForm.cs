@@ -2037,6 +2037,9 @@ namespace WelveTec.BugPadFormsUI
                     {
                         LocalDataProvider.Instance.MarkAsOfflineDatabase();
                         LocalDataProvider.Instance.GoOffline(false);
+                        SetConnectionIcon();
+                        fileWorkOffline.Checked = true;
+                        fileSynchOfflineData.Enabled = false;
                     }
                     else
                     {

@@ -1,6 +1,6 @@
 /*
- * Lists the ids of the work items and deletions that synchronization rejected because they had
- * been changed in both data stores. ShowConflicts fills the list and shows the form itself.
+ * Lists the work items and deletions that synchronization rejected because they had been changed
+ * in both data stores. ShowConflicts fills the list and shows the form itself.
  */
 using System;
 using System.Collections;
@@ -27,14 +27,18 @@ namespace WelveTec.BugPadFormsUI
 		// public and protected methods ........................................
 
 		/// <summary>
-		/// Lists the given ids and shows the form.
+		/// Lists each conflicting work item by its number and description, read from the active
+		/// store, and an id with no work item behind it (a deletion) by the id; then shows the form.
 		/// </summary>
 		/// <param name="conflicts">Ids of the conflicting items.</param>
 		public void ShowConflicts(IList conflicts)
 		{
 			conflictsListBox.Items.Clear();
 			foreach (object id in conflicts)
-				conflictsListBox.Items.Add(id);
+			{
+				BugPadDataSchema.WorkItemDataTable workItem = LocalDataProvider.Instance.GetWorkItem((Guid)id).WorkItem;
+				conflictsListBox.Items.Add(workItem.Count > 0 ? workItem[0].WorkItemNo + " - " + workItem[0].Description : id);
+			}
 			Show();
 		}
 

@@ -57,7 +57,8 @@ namespace WelveTec.BugPadFormsUI
 		private string _databaseName;
 		/// <summary>
 		/// Master catalog string, built once in the constructor and rebuilt with integrated login
-		/// in UpdateMasterDatabase before changes are pushed.
+		/// in UpdateMasterDatabase before changes are pushed; the session's own string is put back
+		/// afterwards when the session logged in to that master.
 		/// </summary>
 		private string _connectionString = "";
 		/// <summary>
@@ -373,8 +374,15 @@ namespace WelveTec.BugPadFormsUI
 		public void MarkAsOfflineDatabase()
 		{
 			// Emptying NextID makes the probe in Initialize read null for this database, so the
-			// database is opened in offline mode from then on.
+			// database is opened in offline mode from then on. A compact file is the offline store
+			// itself at once, as Initialize opens it.
 			ExcecuteSql( "DELETE FROM NextID" );
+			if ( _localDataFile )
+			{
+				_offline = true;
+				_localDataFile = false;
+				_offlineConnectionString = string.Format( "DataSource=\"{0}\";", _dataSource );
+			}
 		}
 
 		/// <summary>
@@ -2067,6 +2075,9 @@ namespace WelveTec.BugPadFormsUI
 			// switches to the master and applies them. LastUpdateMaster is moved to now and saved
 			// before the read begins.
 			bool wasOffline = _offline;
+			// A session that logged in to this master carries on with its own login afterwards.
+			string sessionConnectionString = _connectionString;
+			string sessionMaster = _dataSource + '.' + _databaseName;
 			try
 			{
 				// Ensure that we are in online mode to retrieve the records from the offline database.
@@ -2089,7 +2100,7 @@ namespace WelveTec.BugPadFormsUI
 
 				// Set the connection string to the appropriate online (master) database.
 				_offline = false;
-				// The rebuilt master string uses integrated login, replacing any user ID and
+				// The changes are pushed with integrated login, in place of any user ID and
 				// password given to Initialize.
 				_connectionString = BuildConnectionString( false, true, _dataSource, _databaseName, "", "" );
 				Preferences.Instance.LoadSystemPreferences();
@@ -2097,6 +2108,10 @@ namespace WelveTec.BugPadFormsUI
 			}
 			finally
 			{
+				if ( sessionMaster == _dataSource + '.' + _databaseName )
+				{
+					_connectionString = sessionConnectionString;
+				}
 				SetOffline( wasOffline );
 			}
 		}
