@@ -4,6 +4,8 @@ using Xunit;
 
 namespace WelveTec.Tests
 {
+	// The preferences it sets are shared with the tests that log in.
+	[Collection("LocalDataProvider")]
 	public class FormsDialogTests
 	{
 		[Fact]
