@@ -362,6 +362,17 @@ namespace WelveTec.BugPadFormsUI
         }
 
         /// <summary>
+        /// Sets the connection icon, the Work Offline check and the Synchronize command from the
+        /// provider's mode.
+        /// </summary>
+        private void ShowConnectionMode()
+        {
+            SetConnectionIcon();
+            fileWorkOffline.Checked = LocalDataProvider.Instance.Offline;
+            fileSynchOfflineData.Enabled = ! LocalDataProvider.Instance.Offline;
+        }
+
+        /// <summary>
         /// Both icons are fetched from embedded resources by full manifest name, so renaming an
         /// icon file or the default namespace breaks the lookup.
         /// </summary>
@@ -1965,9 +1976,7 @@ namespace WelveTec.BugPadFormsUI
 			}
             // Icon, menu check and the Synchronize command are resynchronised with the provider
             // whatever happened above.
-            SetConnectionIcon();
-            fileWorkOffline.Checked = LocalDataProvider.Instance.Offline;
-            fileSynchOfflineData.Enabled = ! LocalDataProvider.Instance.Offline;
+            ShowConnectionMode();
 
 			// Folders and items are reloaded because the active store may have changed.
 			DisplayFolders();
@@ -2037,9 +2046,7 @@ namespace WelveTec.BugPadFormsUI
                     {
                         LocalDataProvider.Instance.MarkAsOfflineDatabase();
                         LocalDataProvider.Instance.GoOffline(false);
-                        SetConnectionIcon();
-                        fileWorkOffline.Checked = true;
-                        fileSynchOfflineData.Enabled = false;
+                        ShowConnectionMode();
                     }
                     else
                     {

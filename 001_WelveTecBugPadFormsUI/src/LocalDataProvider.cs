@@ -200,11 +200,19 @@ namespace WelveTec.BugPadFormsUI
                 // only the offline branch of ActiveConnectionString applies.
                 if ( nextID == null || DBNull.Value.Equals( nextID ) )
                 {
-                    _instance._offline = true;
-                    _instance._localDataFile = false;
-                    _instance._offlineConnectionString = string.Format( "DataSource=\"{0}\";", dataSource );
+                    _instance.OpenAsOfflineStore();
                 }
             }
+		}
+
+		/// <summary>
+		/// Opens the compact file at _dataSource itself as the offline store.
+		/// </summary>
+		private void OpenAsOfflineStore()
+		{
+			_offline = true;
+			_localDataFile = false;
+			_offlineConnectionString = string.Format( "DataSource=\"{0}\";", _dataSource );
 		}
 
 		#endregion
@@ -379,9 +387,7 @@ namespace WelveTec.BugPadFormsUI
 			ExcecuteSql( "DELETE FROM NextID" );
 			if ( _localDataFile )
 			{
-				_offline = true;
-				_localDataFile = false;
-				_offlineConnectionString = string.Format( "DataSource=\"{0}\";", _dataSource );
+				OpenAsOfflineStore();
 			}
 		}
 
