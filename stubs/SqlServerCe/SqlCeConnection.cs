@@ -4,6 +4,9 @@ using System;
 using System.Data;
 using System.Data.Common;
 using System.IO;
+using System.Runtime.InteropServices;
+using System.Security.Cryptography;
+using System.Text;
 using Mono.Data.Sqlite;
 
 namespace System.Data.SqlServerCe
@@ -170,8 +173,31 @@ namespace System.Data.SqlServerCe
 		/// </summary>
 		internal static string InnerConnectionString( string connectionString, bool failIfMissing )
 		{
-			return string.Format( "Data Source=\"{0}\";FailIfMissing={1};BinaryGUID=False", FilePath( connectionString ), failIfMissing );
+			return string.Format( "Data Source=\"{0}\";FailIfMissing={1};BinaryGUID=False", SqlitePath( FilePath( connectionString ) ), failIfMissing );
 		}
+
+		/// <summary>
+		/// The path SQLite is given for a file: the file's own path, or, when it holds a comma (which
+		/// Mono.Data.Sqlite reads as a semicolon), a symbolic link to it in the temp folder, named by a
+		/// hash of the path; SQLite follows the link and opens, creates and journals the file itself.
+		/// </summary>
+		private static string SqlitePath( string path )
+		{
+			if ( path.IndexOf( ',' ) < 0 )
+			{
+				return path;
+			}
+			string link;
+			using ( SHA1 sha = SHA1.Create() )
+			{
+				link = Path.Combine( Path.GetTempPath(), "SqlCe-" + BitConverter.ToString( sha.ComputeHash( Encoding.UTF8.GetBytes( path ) ) ).Replace( "-", "" ) + ".sdf" );
+			}
+			symlink( path, link ); // an existing link already names this path
+			return link;
+		}
+
+		[DllImport( "libc" )]
+		private static extern int symlink( string target, string linkPath );
 
 		/// <summary>
 		/// Runs one call into SQLite, turning its errors into SqlCeException.
