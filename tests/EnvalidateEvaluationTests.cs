@@ -127,6 +127,9 @@ namespace WelveTec.Tests
 			Assert.True(regex.Evaluate(context));
 			regex.RightValue = new Literal("(");
 			Assert.Throws<EnvalidateBaseException>(() => regex.Evaluate(context));
+			// Like takes the pattern's text as it stands, but for its * and ? wildcards.
+			data.Tables["WorkItem"].Rows[1]["Title"] = "Port to C++";
+			Assert.True(new WelveTec.BugPadFormsUI.IsLike(Data("WorkItem", "Title"), new Literal("Port to C++")).Evaluate(context));
 		}
 
 		[Fact]

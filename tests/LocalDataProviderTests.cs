@@ -6,8 +6,10 @@ using System.IO;
 using System.Reflection;
 using WelveTec.BugPadFormsUI;
 using WelveTec.Envalidate;
+using WelveTec.Envalidate.AggregateFunctions;
 using WelveTec.Envalidate.ArithmeticOperators;
 using WelveTec.Envalidate.ComparisonOperators;
+using WelveTec.Envalidate.LogicOperators;
 using Xunit;
 
 namespace WelveTec.Tests
@@ -138,8 +140,9 @@ namespace WelveTec.Tests
 		{
 			Guid folder = AddFolder("Bugs", DBNull.Value);
 			BugPadDataSchema data = new BugPadDataSchema();
-			AddWorkItem(data, folder, "Crash on save");
+			BugPadDataSchema.WorkItemRow crash = AddWorkItem(data, folder, "Crash on save");
 			AddWorkItem(data, folder, "Slow start");
+			data.WorkItemHistory.Rows.Add(Guid.NewGuid(), crash.WorkItemID, DateTime.Now, "Opened");
 			Provider.SaveWorkItem(data);
 			BugPadDataSchema searches = Provider.GetSearchFolders();
 			searches.SearchFolder.Rows.Add(Guid.NewGuid(), "Big ones", folder, DBNull.Value, DBNull.Value, "<criteria/>", DBNull.Value, DateTime.Now);
@@ -152,6 +155,15 @@ namespace WelveTec.Tests
 
 			Assert.Equal("Slow start", Provider.GetWorkItemsForSearchFolder(folder, joined).WorkItem[0].Description);
 			Assert.Equal(2, Provider.GetWorkItemsForSearchFolder(Guid.Empty, byFolder).WorkItem.Count);
+
+			// Any history, and a count of history above nought, hold for the item with history alone.
+			LogicAny anyHistory = new LogicAny();
+			anyHistory.Collection = Field("WorkItemHistory");
+			Count history = new Count();
+			history.Collection = anyHistory.Collection;
+			history.Field = new PropertyValue(new ContextItem(), "Value");
+			foreach (ICondition noted in new ICondition[] { anyHistory, new GreaterThan(history, new Literal(0)) })
+				Assert.Equal("Crash on save", ((BugPadDataSchema.WorkItemRow)Assert.Single(Provider.GetWorkItemsForSearchFolder(folder, noted).WorkItem)).Description);
 		}
 
 		private static DataValue Field(string path)

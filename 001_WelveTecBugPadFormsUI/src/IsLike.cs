@@ -71,10 +71,11 @@ namespace WelveTec.BugPadFormsUI
 			string rightString = rightValue.ToString();
 
 			// The wildcards match word characters only. "*" matches zero or more and "?" matches
-			// exactly one, so "BUG-1*" matches "BUG-12" but not "BUG-1 2". Any other regex
-			// metacharacters in the pattern stay in place and act as regex syntax.
-			rightString = rightString.Replace("*","(\\w){0,}");
-			rightString = rightString.Replace("?","(\\w){1}");
+			// exactly one, so "BUG-1*" matches "BUG-12" but not "BUG-1 2". The rest of the pattern
+			// is escaped first, so regex metacharacters in it, such as "C++", match themselves.
+			rightString = Regex.Escape(rightString);
+			rightString = rightString.Replace("\\*","(\\w){0,}");
+			rightString = rightString.Replace("\\?","(\\w){1}");
 			// Anchoring with "^" and "\z" makes the pattern match the whole left string rather
 			// than a substring. "\z" is used so that a trailing newline is not accepted.
 			rightString = "^" + rightString + @"\z";

@@ -342,9 +342,9 @@ namespace WelveTec.BugPadFormsUI
                 throw new ArgumentException("SQL cannot be generated for an ConditionIterator without a DataValue collection.");
             }
 
-            // The subquery builds its own FROM text starting at the iterator's entity, separate
-            // from the outer query's _fromClause.
-            StringBuilder fromClause = new StringBuilder(" FROM " + dataValue.EntityName + " ");
+            // The subquery builds its own FROM text over the collection's table, named below,
+            // separate from the outer query's _fromClause.
+            StringBuilder fromClause = new StringBuilder(" FROM ");
 
             // The last path segment is the collection's table, and the segment before it, or the
             // entity itself for a one-segment path, is its parent. For entity Project with path
@@ -361,14 +361,14 @@ namespace WelveTec.BugPadFormsUI
                 parentTableName = dataValue.EntityName;
             }
 
-            fromClause.Append(" WHERE ");
+            fromClause.Append(childTableName + " WHERE ");
 
-            // Only relations whose child table is the parent segment and whose parent table is the
-            // collection segment are used here. Each column pair becomes an equality, and the
-            // pairs are joined by AND.
+            // Relations between the parent segment and the collection segment are used in either
+            // direction. Each column pair becomes an equality of the child table's column with the
+            // parent table's, and the pairs are joined by AND.
             foreach (DataRelation relation in _schema.Relations)
             {
-                if (relation.ChildTable.TableName == parentTableName && relation.ParentTable.TableName == childTableName)
+                if ((relation.ChildTable.TableName == parentTableName && relation.ParentTable.TableName == childTableName) || (relation.ParentTable.TableName == parentTableName && relation.ChildTable.TableName == childTableName))
                 {
                     for (int i = 0; i < relation.ParentColumns.Length; i++)
                     {
@@ -381,7 +381,7 @@ namespace WelveTec.BugPadFormsUI
                         fromClause.Append(".");
                         fromClause.Append(relation.ChildColumns[i].ColumnName);
                         fromClause.Append(" = ");
-                        fromClause.Append(childTableName);
+                        fromClause.Append(relation.ParentTable.TableName);
                         fromClause.Append(".");
                         fromClause.Append(relation.ParentColumns[i].ColumnName);
                     }
@@ -550,8 +550,8 @@ namespace WelveTec.BugPadFormsUI
                 if(pathData != null && pathData.BaseValue is ContextItem)
                 {
                     // The outer entity table gets an alias made of its name plus a fixed suffix,
-                    // and references to the entity inside the subquery are rewritten to that alias
-                    // below.
+                    // and references to the entity in the subquery's joins are rewritten to that
+                    // alias below.
                     string wholePath = dataValue.EntityName + "_91";
                     // For entity Projects this starts as " FROM Projects AS Projects_91 ". Joins
                     // needed for the collection path and field are appended to this local text,
@@ -670,12 +670,10 @@ namespace WelveTec.BugPadFormsUI
                         throw new ArgumentException("SQL cannot be generated for the 'Last' aggregate function.");
                     }
 
-                    where = where.Replace(" " + dataValue.EntityName + " ", " " + wholePath + " ");
-                    where = where.Replace(" " + dataValue.EntityName + ".", " " + wholePath + ".");
-                    
                     // Every occurrence of the entity name preceded by a space, standing alone or
-                    // before a dot, is rewritten to the alias in both the WHERE text and the FROM
-                    // text, so the correlations refer to the aliased copy.
+                    // before a dot, is rewritten to the alias in the FROM text, so the joins start
+                    // at the aliased copy. The WHERE text keeps the entity's own name, which refers
+                    // to the outer query's row and so ties the subquery to it.
                     from = from.Replace(" " + dataValue.EntityName + " ", " " + wholePath + " ");
                     from = from.Replace(" " + dataValue.EntityName + ".", " " + wholePath + ".");
                     // The replacement above also renamed the table itself, turning "Projects AS
@@ -685,7 +683,7 @@ namespace WelveTec.BugPadFormsUI
                     
                     // Traced for Sum over entity Projects, path Bugs and field Hours: " (SELECT
                     // SUM(Bugs.Hours)  FROM Projects AS Projects_91 LEFT JOIN Bugs ON
-                    // Projects_91.ProjectID = Bugs.ProjectID WHERE Projects_91.ProjectID =
+                    // Projects_91.ProjectID = Bugs.ProjectID WHERE Projects.ProjectID =
                     // Bugs.ProjectID) ", with the columns taken from the schema relation.
                     funcStr = " (SELECT " + funcName + "(" + path + ") " + from + where.ToString() + ") ";
 
@@ -789,8 +787,9 @@ namespace WelveTec.BugPadFormsUI
 
             // A table already present after FROM or LEFT JOIN is joined again under a numbered
             // alias: the first name in the series toEntity1, toEntity2 and so on whose text
-            // appears nowhere in the FROM clause.
-            if (fromClause.IndexOf("LEFT JOIN " + toEntity) >= 0 || fromClause.IndexOf("FROM " + toEntity) >= 0)
+            // appears nowhere in the FROM clause. A table already joined under its own name from
+            // the same fromEntity gets no alias, so the same join text is found below and reused.
+            if ((fromClause.IndexOf("LEFT JOIN " + toEntity) >= 0 || fromClause.IndexOf("FROM " + toEntity) >= 0) && fromClause.IndexOf("LEFT JOIN " + toEntity + " ON " + fromEntity + ".") < 0)
             {
                 uniqueToEntity = toEntity + "1";
                 int uniqueValue = 2;
@@ -829,7 +828,7 @@ namespace WelveTec.BugPadFormsUI
                     string toEntityUnique = toEntity;
                     if(uniqueValue > 2)
                     {
-                        toEntityUnique = toEntity + (uniqueValue - 1).ToString();
+                        toEntityUnique = toEntity + (uniqueValue - 2).ToString();
                     }
 
                     if (table != null)
@@ -1006,14 +1005,18 @@ namespace WelveTec.BugPadFormsUI
                 {
                     string term = terms[i];
 
-                    // Only tokens containing a dot are candidates, and their first two segments
-                    // are taken as table and column.
+                    // Only tokens containing a dot, and the tables named after FROM or JOIN, are
+                    // candidates. The first two segments of a dotted token are taken as table and
+                    // column; parentheses or a function name before the table, as in "(Cars.Price"
+                    // or "SUM(Cars.Price)", and closing parentheses after the column are kept aside.
                     string[] path = term.Split('.');
 
                     if (path.Length > 1)
                     {
-                        string tableName = path[0];
-                        string fieldName = path[1];
+                        string opening = path[0].Substring(0, path[0].LastIndexOf('(') + 1);
+                        string tableName = path[0].Substring(opening.Length);
+                        string fieldName = path[1].TrimEnd(')');
+                        string closing = path[1].Substring(fieldName.Length);
 
                         foreach (DataTableMapping mapping in _tableMappings)
                         {
@@ -1034,9 +1037,22 @@ namespace WelveTec.BugPadFormsUI
                                     }
                                 }
 
-                                term = tableName + "." + fieldName;
+                                term = opening + tableName + "." + fieldName + closing;
                                 terms[i] = term;
 
+                                break;
+                            }
+                        }
+                    }
+                    else if (i > 0 && (terms[i - 1] == "FROM" || terms[i - 1] == "JOIN"))
+                    {
+                        // A table after FROM or JOIN carries no dot and is renamed by the first
+                        // mapping for it, so FROM Cars becomes FROM tblCars.
+                        foreach (DataTableMapping mapping in _tableMappings)
+                        {
+                            if (mapping.DataSetTable == term)
+                            {
+                                terms[i] = mapping.SourceTable;
                                 break;
                             }
                         }
