@@ -85,7 +85,9 @@ namespace WelveTec.Envalidate.UI
 
 		public void ClearControls()
 		{
-			this.Controls.Clear();
+			// Disposing a child also removes it from Controls.
+			while(this.Controls.Count > 0)
+				this.Controls[0].Dispose();
 
 			if(_aggregateFunctionList != null)
 				_aggregateFunctionList.SelectedItemChanged -= new EventHandler(AggregateFunctionList_SelectedItemChanged);

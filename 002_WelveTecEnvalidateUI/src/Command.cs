@@ -136,7 +136,12 @@ namespace WelveTec.Envalidate.UI
 		{
 			ExceptionHelper.ExceptionIfNull(child, "child");
 			ExceptionHelper.ExceptionIfNull(parent, "parent");
+			// Removing before adding leaves one handler however often the control is rebound, and
+			// a disposed control drops its entry so the table does not keep it alive.
+			child.MouseDown -= new MouseEventHandler(Control_MouseDown);
 			child.MouseDown += new MouseEventHandler(Control_MouseDown);
+			child.Disposed -= new EventHandler(Control_Disposed);
+			child.Disposed += new EventHandler(Control_Disposed);
 			// Hashtable.Add throws on an existing key, so any earlier binding is removed before
 			// the new one is stored.
 			if (_boundCommandsControlList.Contains(child))
@@ -163,6 +168,13 @@ namespace WelveTec.Envalidate.UI
 				control.Focus();
 				control.ContextMenu = uiParent.ContextMenu;
 			}
+		}
+		/// <summary>
+		/// Drops a disposed control from the table of bound controls
+		/// </summary>
+		private static void Control_Disposed(object sender, EventArgs e)
+		{
+			_boundCommandsControlList.Remove(sender);
 		}
 	}
 }

@@ -143,7 +143,9 @@ namespace WelveTec.Envalidate.UI
 				LayoutControl((Control)_leftValue, 0, false, true);
 				// Operator width is the measured text plus 14 pixels for the arrows, and never
 				// less than 40.
-				int operatorWidth = Convert.ToInt32(_comparisonOperator.CreateGraphics().MeasureString(_comparisonOperator.Text, _comparisonOperator.Font).Width) + 14; //include extra space for arrows
+				Graphics graphics = _comparisonOperator.CreateGraphics();
+				int operatorWidth = Convert.ToInt32(graphics.MeasureString(_comparisonOperator.Text, _comparisonOperator.Font).Width) + 14; //include extra space for arrows
+				graphics.Dispose();
 				LayoutControl(_comparisonOperator, Math.Max(40, operatorWidth), false, true);	
 				LayoutControl((Control)_rightValue, 0, false, true);
 			}

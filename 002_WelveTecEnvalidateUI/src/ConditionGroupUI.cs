@@ -124,8 +124,8 @@ namespace WelveTec.Envalidate.UI
 			get 
 			{
 				// With no condition the group reports zero width; otherwise the left bracket plus
-				// the child's minimum, and the right bracket is not counted.
-				return (_conditionUI != null) ? _leftBracket.Width + _conditionUI.MinimumWidth : 0; 
+				// the child's minimum plus the right bracket.
+				return (_conditionUI != null) ? _leftBracket.Width + _conditionUI.MinimumWidth + _rightBracket.Width : 0; 
 			}
 		}
 

@@ -92,7 +92,9 @@ namespace WelveTec.Envalidate.UI
 		{
 			// Removing the children first and then unhooking handlers lets SetupControlsInternal
 			// rebuild from scratch without duplicate controls or events firing into stale fields.
-			Controls.Clear();
+			// Disposing a child also removes it from Controls.
+			while(Controls.Count > 0)
+				Controls[0].Dispose();
 			if(_logicOperator != null)
 			{
 				// Only the operator and condition handlers are unhooked; the collection and

@@ -507,8 +507,8 @@ namespace WelveTec.Envalidate.UI
             {
                 ConditionUI 		current = this;
 
-                // Climbs only while this control is the parent's right value.
-                while (current.ParentUI is ConditionUI && ((ConditionUI)current.ParentUI).RightValueControl == this)
+                // Climbs only while the current control is the parent's right value.
+                while (current.ParentUI is ConditionUI && ((ConditionUI)current.ParentUI).RightValueControl == current)
                     current = (ConditionUI)current.ParentUI;
                 current.Highlighted = true ;
                 return true;

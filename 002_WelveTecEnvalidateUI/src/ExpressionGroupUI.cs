@@ -125,8 +125,8 @@ namespace WelveTec.Envalidate.UI
 			{
 				if (_expressionUI != null)
 				{
-					// The right bracket is not counted; with no inner control the minimum is 0.
-					return _leftBracket.Width + _expressionUI.MinimumWidth;
+					// Both brackets are counted; with no inner control the minimum is 0.
+					return _leftBracket.Width + _expressionUI.MinimumWidth + _rightBracket.Width;
 				}
 				else
 				{

@@ -52,7 +52,9 @@ namespace WelveTec.Envalidate.UI
 
 		public void ClearControls()
 		{
-			Controls.Clear();
+			// Disposing a child also removes it from Controls.
+			while (Controls.Count > 0)
+				Controls[0].Dispose();
 			_textBox = null;
 		}
 

@@ -141,6 +141,11 @@ namespace WelveTec.Envalidate.UI
 			} 
 			else 
 			{
+				if (_conditionUI != null) 
+				{
+					_conditionUI.ValueChanged -= new EventHandler(_conditionUI_ValueChanged);
+					((Control) _conditionUI).Dispose();
+				}
 				_conditionUI = null;
 			}
 

@@ -201,7 +201,8 @@ namespace WelveTec.Envalidate.UI
 
 		private int GetTextWidth()
 		{
-			return (int) Math.Max(45, _pathText.CreateGraphics().MeasureString(_pathText.Text, _pathText.Font).Width);
+			using (Graphics graphics = _pathText.CreateGraphics())
+				return (int) Math.Max(45, graphics.MeasureString(_pathText.Text, _pathText.Font).Width);
 		}
 
 		public override void LayoutControls()

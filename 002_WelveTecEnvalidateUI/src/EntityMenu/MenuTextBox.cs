@@ -146,6 +146,7 @@ namespace WelveTec.Envalidate.UI.EntityMenu
 				_button.Cursor = Cursors.Arrow;
 				_button.Name = "MenuButton";
 				_button.TabStop = false;
+				_button.Visible = false;
 				Controls.Add(_button);
 				_button.Anchor = AnchorStyles.Right | AnchorStyles.Top;
 				_button.BringToFront();
@@ -210,8 +211,9 @@ namespace WelveTec.Envalidate.UI.EntityMenu
 		private void MenuTextBox_TextChanged(object sender, EventArgs e)
 		{
 			// Width follows the text, with 25 pixels as the minimum.
-			this.Width = (int) Math.Max(25.0, CreateGraphics().MeasureString(
-				Text, Font).Width);
+			using (Graphics graphics = CreateGraphics())
+				this.Width = (int) Math.Max(25.0, graphics.MeasureString(
+					Text, Font).Width);
 		}
 
 		private void MenuHelper_SelectedItemChanged(object sender, EventArgs e)
