@@ -183,14 +183,14 @@ namespace WelveTec.Tests
 		[Fact]
 		public void ExportListWritesTheShownFolderAndSaveAsRtfItsItems()
 		{
-			MainWindowSession.AddBug("Project A", "Crash on start");
+			MainWindowSession.AddBug("Project A", "Crash on start, then \"hang\"");
 			BugPadMainForm window = new BugPadMainForm();
 			window.Show();
 			string csv = Path.Combine(_session.Folder, "list.csv");
 
 			MainWindowSession.Call(window, "ExportListToCsv", csv);
 
-			Assert.Equal(new[] { "Work Item, Description, Type, Status, Assigned To", "1, Crash on start, Bug, Open, " }, File.ReadAllLines(csv));
+			Assert.Equal(new[] { "Work Item, Description, Type, Status, Assigned To", "1, \"Crash on start, then \"\"hang\"\"\", Bug, Open, " }, File.ReadAllLines(csv));
 			// Save Work Item As writes what the item prints.
 			using (RichTextBoxPrinter printer = new RichTextBoxPrinter())
 			{

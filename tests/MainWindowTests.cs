@@ -113,13 +113,16 @@ namespace WelveTec.Tests
 		}
 
 		/// <summary>
-		/// Drops a payload on the node as the tree's DragDrop handler receives it.
+		/// Drops a payload on the node as the tree's DragDrop handler receives it, or drags it over
+		/// the node with the DragOver handler; returns the event with the effect shown.
 		/// </summary>
-		private void Drop(object payload, TreeNode target)
+		private DragEventArgs Drop(object payload, TreeNode target, string handler = "foldersTreeView_DragDrop")
 		{
 			Rectangle bounds = target.Bounds;
 			Point point = _tree.PointToScreen(new Point(bounds.X + bounds.Width / 2, bounds.Y + bounds.Height / 2));
-			Call(_form, "foldersTreeView_DragDrop", _tree, new DragEventArgs(new DataObject(payload), 0, point.X, point.Y, DragDropEffects.Move, DragDropEffects.Move));
+			DragEventArgs e = new DragEventArgs(new DataObject(payload), 0, point.X, point.Y, DragDropEffects.Move, DragDropEffects.Move);
+			Call(_form, handler, _tree, e);
+			return e;
 		}
 
 		private static DataRow StoredFolder(TreeNode node)
@@ -155,6 +158,9 @@ namespace WelveTec.Tests
 			Assert.Same(other, child.Parent);
 			Drop(child.Tag, _tree.Nodes[0]);
 			Assert.Equal(DBNull.Value, StoredFolder(child)["ParentID"]);
+			// A search folder may be dragged over a search folder that sits in a plain folder.
+			TreeNode open = NewFolder(parent, "Open", true);
+			Assert.Equal(DragDropEffects.Move, Drop(NewFolder(_tree.Nodes[1], "Recent", true).Tag, open, "foldersTreeView_DragOver").Effect);
 
 			// Edit > Delete with the tree focused, confirmed.
 			_tree.SelectedNode = other;
@@ -196,7 +202,8 @@ namespace WelveTec.Tests
 		[Fact]
 		public void ColumnClickSortsAscendingThenDescendingAndNumbersAsNumbers()
 		{
-			AddWorkItem(FolderID(FolderWithItems("Sorting")), "Port to Mono", 20, 4);
+			Guid folderID = FolderID(FolderWithItems("Sorting"));
+			AddWorkItem(folderID, "Port to Mono", 20, 4);
 			ViewColumn[] columns = { ViewColumn.WorkItem, ViewColumn.Description, ViewColumn.Estimate, ViewColumn.Remaining };
 			Preferences.Instance.ViewColumns.Clear();
 			foreach (ViewColumn column in columns)
@@ -209,6 +216,16 @@ namespace WelveTec.Tests
 			Assert.Equal(new string[] { "20", "10", "8", "5" }, Column(2));
 			Call(_form, "bugListView_ColumnClick", _list, new ColumnClickEventArgs(3));
 			Assert.Equal(new string[] { "3", "6", "8", "16" }, Column(3));
+
+			// Item numbers sort as numbers, and one that is not a number after them.
+			BugPadDataSchema data = LocalDataProvider.Instance.GetWorkItemsForFolder(folderID);
+			string[] numbers = { "10", "1A", "9", "100" };
+			for (int i = 0; i < numbers.Length; i++)
+				data.WorkItem[i].WorkItemNo = numbers[i];
+			LocalDataProvider.Instance.SaveWorkItem(data);
+			Call(_form, "DisplayWorkItemList");
+			Call(_form, "bugListView_ColumnClick", _list, new ColumnClickEventArgs(0));
+			Assert.Equal(new string[] { "9", "10", "100", "1A" }, Column(0));
 			Preferences.Instance.ResetViewColumns();
 		}
 
@@ -264,6 +281,12 @@ namespace WelveTec.Tests
 			((Button)Get(_form, "saveFilterButton")).PerformClick();
 			Assert.Equal(UserInfo.CurrentUser, StoredFolder(bigger)["Owner"]);
 			Assert.Equal(new string[] { "Slow search" }, Column(1));
+
+			// Inside a top-level search folder without a condition, the condition searches every folder.
+			ConditionUIOf(NewFolder(NewFolder(_tree.Nodes[1], "Everything", true), "Big anywhere", true)).Display(new GreaterThan(estimate, new Literal(9)));
+			((Button)Get(_form, "applyFilterButton")).PerformClick();
+			Assert.Contains("Slow search", Column(1));
+			Assert.DoesNotContain("Add export", Column(1));
 		}
 
 		[Fact]

@@ -182,7 +182,7 @@ namespace WelveTec.BugPadFormsUI
 		private System.Collections.ArrayList _activeWorkItems = new System.Collections.ArrayList();
 		/// <summary>
 		/// Toggled only when the same single column is clicked again; any other plain click starts
-		/// a fresh sort with this set to false.
+		/// a fresh ascending sort with this set to true.
 		/// </summary>
 		private bool _sortAscending = true;
 		/// <summary>
@@ -2161,11 +2161,12 @@ namespace WelveTec.BugPadFormsUI
 
         /// <summary>
         /// Replaces the printPreviewDialog field with a new dialog before every preview, with the
-        /// designer's settings but a 600 by 450 client size.
+        /// designer's settings but a 600 by 450 client size; the previous dialog is disposed.
         /// </summary>
         private void PreparePrintPreviewDialog()
         {
             Controls.Remove(printPreviewDialog);
+            printPreviewDialog.Dispose();
             System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(BugPadMainForm));
             this.printPreviewDialog = new System.Windows.Forms.PrintPreviewDialog();
             this.printPreviewDialog.AutoScrollMargin = new System.Drawing.Size(0, 0);
@@ -2368,9 +2369,9 @@ namespace WelveTec.BugPadFormsUI
 				// saves again through AfterLabelEdit.
 				SaveFolders();
 
-				// The node is added under the selected node and label editing starts straight
-				// away.
-				TreeNode newNode = DisplayFolder(row, foldersTreeView.SelectedNode);
+				// The node is added under the selected plain folder, or under the Folders root for a
+				// top-level folder, and label editing starts straight away.
+				TreeNode newNode = DisplayFolder(row, row.IsParentIDNull() ? _rootFoldersNode : foldersTreeView.SelectedNode);
                 newNode.EnsureVisible();
                 newNode.BeginEdit();
 			}
@@ -2637,7 +2638,12 @@ namespace WelveTec.BugPadFormsUI
 					//If we're here, then we can apply a condition, but there's still search folders above
 					PopulateWorkItems(node.Parent);
 					ICondition cond = GetConditionToApply(row);
-					ApplyConditionInMemory(cond);
+					// When no folder or condition above gave a set (the walk reached the root),
+					// this condition is the first one and queries the store itself.
+					if(_workItemDataSet == null)
+						PopulateWorkItems(cond);
+					else
+						ApplyConditionInMemory(cond);
 					return;
 				}
 
@@ -2958,7 +2964,7 @@ namespace WelveTec.BugPadFormsUI
 		private void bugListView_ColumnClick(object sender, ColumnClickEventArgs e)
 		{
 			// Ctrl- or Shift-click appends a column to a multi-column sort and keeps the current
-			// direction. E.g. clicking Status sorts descending, clicking Status again ascending,
+			// direction. E.g. clicking Status sorts ascending, clicking Status again descending,
 			// then Ctrl-clicking Type sorts by Status and then Type.
 			if(((Control.ModifierKeys & Keys.Control) == Keys.Control) || ((Control.ModifierKeys & Keys.Shift) == Keys.Shift))
 			{
@@ -2969,14 +2975,14 @@ namespace WelveTec.BugPadFormsUI
 			else
 			{
 				// Only re-clicking the same single sort column flips the direction; any other
-				// plain click starts descending.
+				// plain click starts ascending.
 				if(_sortColumns != null && _sortColumns.Count == 1 && (int) _sortColumns[0] == e.Column)
 				{
 					_sortAscending = ! _sortAscending;
 				}
 				else
 				{
-					_sortAscending = false;
+					_sortAscending = true;
 				}
 				_sortColumns = new ArrayList();
 				_sortColumns.Add(e.Column);
@@ -3228,11 +3234,11 @@ namespace WelveTec.BugPadFormsUI
 						    TreeNode tempNode = nodeOver;
 						    // Walks up from the target and refuses the drop if the dragged search
 						    // folder is the target or one of its ancestors, which would make it
-						    // its own descendant.
+						    // its own descendant; plain folders above the search folders are passed.
 						    while(tempNode != null)
 						    {
 							    DataRow tempParentRow = tempNode.Tag as DataRow;
-							    if(tempParentRow != null && (Guid) tempParentRow["SearchFolderID"] == (Guid) newRow["SearchFolderID"])
+							    if(tempParentRow != null && IsSearchFolderRow(tempParentRow) && (Guid) tempParentRow["SearchFolderID"] == (Guid) newRow["SearchFolderID"])
 								    return; //If we think that dropping into it fails, don't display as movable.
 							    tempNode = tempNode.Parent;
 						    }
@@ -3536,7 +3542,8 @@ namespace WelveTec.BugPadFormsUI
         /// <summary>
         /// Writes the header texts joined by ", " and then each item's cells the same way, in the
         /// column collection order, as UTF-8. E.g. columns Work Item and Status give the header
-        /// line "Work Item, Status".
+        /// line "Work Item, Status". A cell holding a comma, quote or line break is put in quotes
+        /// with its quotes doubled, so "Crash, then hang" stays one cell.
         /// </summary>
         private void ExportListToCsv(string fileName)
         {
@@ -3556,7 +3563,8 @@ namespace WelveTec.BugPadFormsUI
                 {
                     for (int i = 0; i < item.SubItems.Count; i++)
                     {
-                        sw.Write(item.SubItems[i].Text);
+                        string text = item.SubItems[i].Text;
+                        sw.Write(text.IndexOfAny(new char[] { ',', '"', '\r', '\n' }) < 0 ? text : "\"" + text.Replace("\"", "\"\"") + "\"");
                         if (i < item.SubItems.Count - 1)
                             sw.Write(", ");
                     }

@@ -42,9 +42,10 @@ namespace WelveTec.BugPadFormsUI
                 {
                     // A new brush is created on every paint covering the whole client area, so the
                     // gradient always spans the current width from white at the left to the system
-                    // control colour at the right.
-                    g.FillRectangle(new LinearGradientBrush(control.ClientRectangle, Color.White,
-                        SystemColors.Control, LinearGradientMode.Horizontal), control.ClientRectangle);
+                    // control colour at the right; it is disposed once the area is filled.
+                    using (LinearGradientBrush brush = new LinearGradientBrush(control.ClientRectangle, Color.White,
+                        SystemColors.Control, LinearGradientMode.Horizontal))
+                        g.FillRectangle(brush, control.ClientRectangle);
                 }
             }
         }

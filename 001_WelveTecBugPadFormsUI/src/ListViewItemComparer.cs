@@ -35,6 +35,8 @@ namespace WelveTec.BugPadFormsUI
         public int Compare(object x, object y)
         {
             int result = 0;
+            // Whether item numbers compare as numbers is decided afresh for each pair of rows.
+            _workItemNumeric = true;
             // Later sort columns act only as tie-breakers, so evaluation stops at the first column
             // that tells the rows apart.
             for (int sortIndex = 0; result == 0 && sortIndex < _sortColumns.Count; sortIndex++)
@@ -42,12 +44,12 @@ namespace WelveTec.BugPadFormsUI
                 // Each entry must be a boxed int that indexes both the row's subitems and
                 // Preferences.Instance.ViewColumns.
                 int sortColumn = (int)_sortColumns[sortIndex];
-                if (sortColumn >= ((ListViewItem)x).SubItems.Count)
+                if (sortColumn >= ((ListViewItem)x).SubItems.Count || sortColumn >= ((ListViewItem)y).SubItems.Count)
                 {
-                    // Stops at the first column index the first row lacks and reports the rows
-                    // equal, ignoring any later sort columns; only the first row's subitem count
-                    // is checked.
-                    return 0;
+                    // A row lacking the column sorts before a row that has it, as an empty value
+                    // would; rows that both lack it are left to the later sort columns.
+                    result = (sortColumn < ((ListViewItem)x).SubItems.Count).CompareTo(sortColumn < ((ListViewItem)y).SubItems.Count);
+                    continue;
                 }
                 string xval = ((ListViewItem)x).SubItems[sortColumn].Text;
                 string yval = ((ListViewItem)y).SubItems[sortColumn].Text;
@@ -111,23 +113,23 @@ namespace WelveTec.BugPadFormsUI
                     ((ViewColumn)Preferences.Instance.ViewColumns[sortColumn] == ViewColumn.WorkItem))
                 {
                     decimal xvalue = decimal.MinValue, yvalue = decimal.MinValue;
-                    // A failed parse of the first value sets the text result, but the second check
-                    // can still overwrite it; both fallbacks compute the same string comparison,
-                    // so the outcome matches.
+                    // Two numbers compare as numbers and two other texts as text; a number sorts
+                    // before a text, so every pair is ordered the same way whatever else is listed.
                     if (decimal.TryParse(xval, out xvalue) == false ||
                         string.IsNullOrEmpty(xval))
                     {
                         result = string.Compare(xval, yval);
-                        // Once any item number fails to parse, every later comparison from this
-                        // comparer falls back to text, even between two numeric values, so the
-                        // order can mix numeric and text comparisons.
                         _workItemNumeric = false;
                     }
                     if (decimal.TryParse(yval, out yvalue) == false ||
                         string.IsNullOrEmpty(yval))
                     {
-                        result = string.Compare(xval, yval);
+                        result = _workItemNumeric ? -1 : string.Compare(xval, yval);
                         _workItemNumeric = false;
+                    }
+                    else if (! _workItemNumeric)
+                    {
+                        result = 1;
                     }
                     if (_workItemNumeric)
                     {
@@ -143,10 +145,9 @@ namespace WelveTec.BugPadFormsUI
             }
             
             // apply sort order
-            if (_sortAscending)
+            if (! _sortAscending)
             {
-                // Flipping the sign when ascending makes a true ascending flag yield descending
-                // order, so callers see the direction reversed from the flag's name.
+                // Flipping the sign gives descending order when the flag is false.
                 result *= -1;
             }
             

@@ -613,7 +613,7 @@ namespace WelveTec.BugPadFormsUI
 											string password)
 		{
 			// if we're using a local data file update the Recent files combo entry
-			if ( localDataFile || chkWorkOffline.Checked == true )
+			if ( localDataFile )
 			{
 				// Moves the path to the front without duplicating it: with [b, a] and dataSource
 				// a, Remove leaves [b] and Insert gives [a, b]. This is saved before the
