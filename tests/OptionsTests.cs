@@ -1,10 +1,16 @@
 using System;
 using System.Data;
+using System.Reflection;
 using System.Windows.Forms;
 using WelveTec.BugPadFormsUI;
 using WelveTec.Envalidate;
+using WelveTec.Envalidate.AggregateFunctions;
+using WelveTec.Envalidate.ArithmeticOperators;
 using WelveTec.Envalidate.ComparisonOperators;
+using WelveTec.Envalidate.LogicOperators;
 using WelveTec.Envalidate.UI;
+using WelveTec.Envalidate.UI.EntityMenu;
+using WelveTec.Envalidate.UI.Functions;
 using Xunit;
 
 namespace WelveTec.Tests
@@ -144,6 +150,71 @@ namespace WelveTec.Tests
 					return found;
 			}
 			return null;
+		}
+
+		[Fact]
+		public void RuleEditorMenusOpenOnCallsAndCurrentItems()
+		{
+			OnTab<Button>("addDataRuleButton");
+			Click("addDataRuleButton");
+			ConditionUI condition = Get<ConditionUI>("validCondition");
+			// A right click on a call with an argument of unknown type, then on one on a current
+			// item outside any aggregate.
+			FunctionValue part = new FunctionValue("Substring", Field("Description"));
+			part.Parameters.Add(new Parameter { Value = new Literal(1m) });
+			condition.Display(new Equals(part, new Literal("x")));
+			MainWindowSession.Call(Find<FunctionValueUI>(condition), "MakeCommandMenu");
+			condition.Display(new Equals(new FunctionValue("Trim", new ContextItem(0)), new Literal("x")));
+			MainWindowSession.Call(Find<FunctionValueUI>(condition), "MakeCommandMenu");
+
+			// Sum of the history with <Current Item>(0) > Value picked as its field; the current item
+			// does not become an entity of later menus.
+			Sum sum = new Sum();
+			sum.Collection = Field("WorkItemHistory");
+			sum.Field = new PropertyValue(new ContextItem(0), "");
+			condition.Display(new GreaterThan(sum, new Literal(0)));
+			MenuTextBox path = Find<MenuTextBox>(Find<PropertyValueUI>(condition));
+			MainWindowSession.Call(path, "OnBeforeShowMenu", EventArgs.Empty);
+			MainWindowSession.Call(path, "BuildMenu");
+			MenuItem current = path.ContextMenu.MenuItems[0];
+			current.PerformClick();
+			foreach (MenuItem item in current.MenuItems)
+				if (item.Text.StartsWith("Value"))
+					item.PerformClick();
+			Assert.Equal("Value", ((PropertyValue)Find<PropertyValueUI>(condition).Value).Path);
+			Assert.False(condition.UIData.EntityTypes.Contains("<Current Item>"));
+		}
+
+		[Fact]
+		public void RuleEditorAddsTermsAtTheEndAndCopiesOnlyTheSelectedLine()
+		{
+			OnTab<Button>("addDataRuleButton");
+			Click("addDataRuleButton");
+			// Add Expression Term from "a" of "a" + ("b" + "c"), with the focus elsewhere.
+			ExpressionUI message = Get<ExpressionUI>("messageExpression");
+			message.Display(new Add(new Literal("a"), new Add(new Literal("b"), new Literal("c"))));
+			Control a = (Control)message.LeftValueControl;
+			MainWindowSession.Call(a, "MakeCommandMenu");
+			foreach (MenuItem item in a.ContextMenu.MenuItems)
+				if (item.Text == "Add Expression Term")
+					item.PerformClick();
+			Assert.True(((IValue)message.Value).IsEquivalent(new Add(new Literal("a"), new Add(new Literal("b"), new Add(new Literal("c"), new Literal(""))))));
+
+			// Copy of the selected first line of "Priority = 1 and (Priority = 2 or Priority = 3)"; Undo
+			// then has nothing to take back, and a paste into "Estimate = 9 and Estimate = 8" adds the line.
+			Func<ICondition> rule = () => new LogicAnd(new Equals(Field("Priority"), new Literal(1m)),
+				new LogicOr(new Equals(Field("Priority"), new Literal(2m)), new Equals(Field("Priority"), new Literal(3m))));
+			ConditionUI condition = Get<ConditionUI>("validCondition");
+			condition.Display(rule());
+			typeof(GroupableControl).GetProperty("Selected", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(condition, true);
+			Assert.True(condition.Copy());
+			condition.UndoChain.Undo();
+			Assert.True(((ICondition)condition.Value).IsEquivalent(rule()));
+			ConditionUI active = Get<ConditionUI>("activeCondition");
+			active.Display(new LogicAnd(new Equals(Field("Estimate"), new Literal(9m)), new Equals(Field("Estimate"), new Literal(8m))));
+			active.Paste();
+			Assert.True(((ICondition)active.Value).IsEquivalent(new LogicAnd(new Equals(Field("Estimate"), new Literal(9m)),
+				new LogicAnd(new Equals(Field("Priority"), new Literal(1m)), new Equals(Field("Estimate"), new Literal(8m))))));
 		}
 
 		[Fact]

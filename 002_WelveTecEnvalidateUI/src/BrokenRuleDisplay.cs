@@ -63,13 +63,13 @@ namespace WelveTec.Envalidate.UI
 
 		public void BuildPropertyLinks(Control parent)
 		{
-			// Only direct children are scanned; a later binding to the same property name
-			// overwrites an earlier one.
+			// Only direct children are scanned, and each is linked by the data member it is bound
+			// to; a later binding to the same data member overwrites an earlier one.
 			foreach (Control control in parent.Controls)
 			{
 				foreach (Binding binding in control.DataBindings)
 				{
-					_propertyLinks[binding.PropertyName] = binding.Control;
+					_propertyLinks[binding.BindingMemberInfo.BindingMember] = binding.Control;
 				}
 			}
 		}

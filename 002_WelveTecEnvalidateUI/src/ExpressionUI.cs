@@ -416,7 +416,7 @@ namespace WelveTec.Envalidate.UI
 			else if (IsRoot && _leftValue != this.ActiveControl)
 			{
 				ExpressionUI cur = this;
-				while (cur.RightValueControl is ConditionUI)
+				while (cur.RightValueControl is ExpressionUI)
 				{
 					cur = (ExpressionUI)(cur.RightValueControl);
 				}

@@ -137,6 +137,7 @@ namespace WelveTec.Envalidate.UI
 				{
 					components.Dispose();
 				}
+				_canditateControls.Remove(this);
 			}
 			base.Dispose(disposing);
 		}
@@ -1155,11 +1156,20 @@ namespace WelveTec.Envalidate.UI
 				else
 				{
 					object rightValueValue=GetRightValue(childValue);
-					// The right value is detached only while copying and then put back, so the
-					// clipboard gets the selected run without its tail.
-					ReplaceRightValue(childValue,null);
-					CopyValueToClipboard(parentValue);
-					ReplaceRightValue(childValue,rightValueValue);				
+					// The right value is detached only while copying and then put back, even when
+					// the clipboard throws, so the clipboard gets the selected run without its
+					// tail; both changes are one undo step, which leaves the tree as it was.
+					try
+					{
+						UndoChain.BeginBatchEdit();
+						ReplaceRightValue(childValue,null);
+						CopyValueToClipboard(parentValue);
+					}
+					finally
+					{
+						ReplaceRightValue(childValue,rightValueValue);
+						UndoChain.EndBatchEdit();
+					}
 				}
 
 				return true;
@@ -1189,8 +1199,10 @@ namespace WelveTec.Envalidate.UI
 				newValue= new Add((IValue)newValue,null);
 			}
 
+			// The clipboard is given a copy, taken now, so putting back a right value detached for
+			// the copy, or a later edit, does not reach what is pasted.
 			IDataObject dataObject=new DataObject();
-			dataObject.SetData(GetClipboardFormat().Name,true,newValue);
+			dataObject.SetData(GetClipboardFormat().Name,true,Helpers.Clone(newValue));
 			dataObject.SetData(DataFormats.Text,true,EnvalidateUIData.GetSerializer().SerializeToString(value));
 			// Passing true to SetDataObject keeps the data on the clipboard after the application
 			// exits.

@@ -140,9 +140,9 @@ namespace WelveTec.Envalidate.UI.DisplayInfo
         {
             MemberProvider baseType;
 
-            // Here the context item's Depth is used directly as an index, so the caller must
-            // supply an aggregateTypes entry for that depth.
-            if (functionValue.BaseValue as ContextItem != null) 
+            // A context item's Depth indexes aggregateTypes; a depth past the end goes to
+            // GetReturnType below, which falls back to object as for bare context items.
+            if (functionValue.BaseValue as ContextItem != null && aggregateTypes.Count > ((ContextItem)functionValue.BaseValue).Depth) 
             {
                 baseType = (MemberProvider)aggregateTypes[((ContextItem)functionValue.BaseValue).Depth];
             }
@@ -162,10 +162,11 @@ namespace WelveTec.Envalidate.UI.DisplayInfo
             MethodInfo methodInfo = varType.GetMethod(functionValue.MethodName, bindingFlags, null, paramTypes, null);
             
             // With no method name the function value passes its base type through unchanged;
-            // otherwise the reflected method's declared return type is used.
+            // otherwise the reflected method's declared return type is used, or object when no
+            // overload takes the parameter types.
             if (functionValue.MethodName != null && functionValue.MethodName.Length > 0) 
             {
-                return new MemberProvider(methodInfo.ReturnType);
+                return new MemberProvider(methodInfo != null ? methodInfo.ReturnType : typeof(object));
             }
             else 
             {

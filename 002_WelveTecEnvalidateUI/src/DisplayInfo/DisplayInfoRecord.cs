@@ -165,7 +165,7 @@ namespace WelveTec.Envalidate.UI.DisplayInfo
                         System.Reflection.PropertyInfo pInfo = o.GetType().GetProperty(valueMember);
                         object value = pInfo.GetValue(o, null);
                         pInfo = o.GetType().GetProperty(displayMember);
-                        string display = pInfo.GetValue(o, null).ToString();
+                        string display = Convert.ToString(pInfo.GetValue(o, null));
                         ListDisplayPropertyItem listItem = new ListDisplayPropertyItem(value, display);
                         this.Items.Add(listItem);
                     }

@@ -203,7 +203,7 @@ namespace WelveTec.Envalidate.UI.EntityMenu
 			{
 				item.EntityName = CurrentItemText;
 				item.Data = new ContextItem(depth);
-				item.BaseType = currentItemType;
+				item.BaseType = new MemberProvider(typeof(ContextItem));
 			}
 			item.ReturnType = currentItemType;
 			item.EntityItemType = flags;

@@ -197,7 +197,7 @@ namespace WelveTec.Envalidate.UI.EntityMenu
 				}
 
 				//If no properties were added, then "delete" the plus sign so the user knows it's not worth popping it up.
-				if (parentEntity.HasSubItems && menuItem.MenuItems.Count == 0) 
+				if ((parentEntity == null || parentEntity.HasSubItems) && menuItem.MenuItems.Count == 0) 
 				{
 					// This disabled entry has no map entry and no Click handler, so it can never
 					// set SelectedItem, and its text differs from the placeholder, so it is never
