@@ -200,6 +200,24 @@ namespace WelveTec.Tests
 			Assert.Equal(new[] { "Fixed offline", "Found offline" }, new[] { items[0]["Description"], items[1]["Description"] });
 			// An item made offline is numbered "0" until the master gives it the next number.
 			Assert.Equal(new[] { "1", "2" }, new[] { items[0]["WorkItemNo"], items[1]["WorkItemNo"] });
+
+			// Changed on the master after the offline copy was taken (a move to another folder
+			// changes only LastModified), then deleted offline: a conflict, and the item stays.
+			data = Provider.GetWorkItem("1");
+			Guid changed = data.WorkItem[0].WorkItemID;
+			data.WorkItem[0].LastModified = DateTime.Now.AddMinutes(1);
+			Provider.SaveWorkItem(data);
+			Provider.GoOffline(false);
+			data = Provider.GetWorkItem("1");
+			data.WorkItem[0].Delete();
+			Provider.SaveWorkItem(data);
+			Assert.Equal(changed, Assert.Single(Provider.GoOnline()));
+			Assert.Equal(1, Provider.GetWorkItem("1").WorkItem.Count);
+
+			// A damaged offline file is made again on going offline.
+			File.WriteAllText(Path.Combine(_folder, "My Bugs-Offline.sdf"), "damaged");
+			Provider.GoOffline(true);
+			Assert.Equal(2, Provider.GetWorkItemsForFolder(folder).WorkItem.Count);
 		}
 
 		[Fact]

@@ -1541,10 +1541,12 @@ namespace WelveTec.BugPadFormsUI
 
 				// Ensure that the database exists.
 				SqlCeEngine engine = new SqlCeEngine( _offlineConnectionString );
-				// When the engine's Verify check fails, the file is created again and marked for
-				// initialisation.
-				if ( !engine.Verify() )
+				string fileName = new SqlCeConnection( _offlineConnectionString ).DataSource;
+				// When the file is missing or the engine's Verify check fails, the file is deleted,
+				// created again and marked for initialisation.
+				if ( !File.Exists( fileName ) || !engine.Verify() )
 				{
+					File.Delete( fileName );
 					engine.CreateDatabase();
 					databaseCreated = true;
 				}
@@ -2224,16 +2226,16 @@ namespace WelveTec.BugPadFormsUI
                             // other outcome results in the deleted item being flagged as a conflict.
                             bool rejectRecord = false;
                             // With a base date, the deletion conflicts when the master still has
-                            // the work item and that row's LastModifiedBase differs from the
-                            // stored base. Example: deletion base 10:00 against master base 10:30
-                            // reports the id and drops the deletion.
+                            // the work item and that row's LastModified differs from the
+                            // stored base. Example: deletion base 10:00 against master LastModified
+                            // 10:30 reports the id and drops the deletion.
                             if ( !row.IsNull( "LastModifiedBase" ) )
                             {
                                 query = "SELECT * FROM WorkItem WHERE WorkItemID = '" 
                                     + ( (Guid) row[ "DeletedID" ] ).ToString() + "'";
                                 DataSet remoteWorkItem = GetDataSet( query, "WorkItem" );
                                 if ( remoteWorkItem.Tables[ "WorkItem" ].Rows.Count > 0 &&
-                                    (DateTime) remoteWorkItem.Tables[ "WorkItem" ].Rows[ 0 ][ "LastModifiedBase" ] !=
+                                    (DateTime) remoteWorkItem.Tables[ "WorkItem" ].Rows[ 0 ][ "LastModified" ] !=
                                     (DateTime) row[ "LastModifiedBase" ] )
                                 {
                                     conflictedWorkItemGuids.Add( row[ "DeletedID" ] );
