@@ -232,6 +232,9 @@ namespace WelveTec.Tests
 			Guid id = Stored(number)[0].WorkItemID;
 
 			IList previews = Answer(((Button)Get(form, "printButton")).PerformClick);
+			// A note row added but not saved yet goes with the deletion too.
+			WorkItemManager manager = (WorkItemManager)Get(form, "_workItemManager");
+			manager.History.Rows.Add(Guid.NewGuid(), id, DateTime.Now, "{\\rtf1 Unsaved}");
 			Answer(((Button)Get(form, "deleteButton")).PerformClick);
 
 			Assert.Contains("Printer jams", (string)previews[0]);

@@ -239,14 +239,14 @@ namespace WelveTec.BugPadFormsUI {
             row.Delete();
 
             //Delete the history
-            foreach (DataRow historyRow in this.History.Rows) {
+            foreach (DataRow historyRow in this.History.Select()) {
                 // History rows are marked as well so the same GetChanges call in SaveWorkItem
                 // carries the whole deletion.
                 historyRow.Delete();
             }
 
             //Delete attachments
-            foreach (DataRow attachmentRow in this.Attachments.Rows) {
+            foreach (DataRow attachmentRow in this.Attachments.Select()) {
                 // Attachments follow the same rule as history: marked here, persisted by
                 // SaveWorkItem.
                 attachmentRow.Delete();
