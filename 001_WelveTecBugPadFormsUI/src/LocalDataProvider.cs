@@ -1382,6 +1382,7 @@ namespace WelveTec.BugPadFormsUI
 				"WelveTec.BugPadFormsUI.Scripts." + resource );
 			StreamReader reader = new StreamReader( s );
 			string sql = reader.ReadToEnd();
+			reader.Close();
             if ( _localDataFile || _offline )
             {
                 // Server-only syntax is stripped for the compact engine. Order matters:
@@ -1613,8 +1614,8 @@ namespace WelveTec.BugPadFormsUI
             {
                 conn.Open();
 
-                IDbCommand cmd = CreateCommand( cmdText, conn );
-                cmd.Parameters.Add( CreateParameter( "@DatabaseName", databaseName ) );
+                IDbCommand cmd = new SqlCommand( cmdText, (SqlConnection) conn );
+                cmd.Parameters.Add( new SqlParameter( "@DatabaseName", databaseName ) );
 
                 // COUNT(1) returns an int, so any matching schema row means the catalog exists.
                 return ( (int) cmd.ExecuteScalar() > 0 );

@@ -355,6 +355,8 @@ namespace WelveTec.BugPadFormsUI {
             // Tab stops are in pixels and are applied after everything is in the box so they cover
             // all lines, including the inserted history RTF.
             printer.RichTextBox.SelectionTabs = new int[] { 200, 360, 510, 660 };
+            bold.Dispose();
+            regular.Dispose();
         }
 
         /// <summary>
