@@ -200,11 +200,20 @@ namespace WelveTec.Tests
 					item.PerformClick();
 			Assert.True(((IValue)message.Value).IsEquivalent(new Add(new Literal("a"), new Add(new Literal("b"), new Add(new Literal("c"), new Literal(""))))));
 
+			// Delete in a literal's box with an empty clipboard deletes its selected text.
+			ConditionUI condition = Get<ConditionUI>("validCondition");
+			condition.Display(new Equals(Field("Description"), new Literal("abc")));
+			AutoBorderTextBox box = Find<AutoBorderTextBox>(Find<LiteralUI>(condition));
+			box.TextBox.SelectAll();
+			condition.ActiveControl = box;
+			Clipboard.Clear();
+			Assert.True(condition.EditDelete());
+			Assert.Equal("", box.TextBox.Text);
+
 			// Copy of the selected first line of "Priority = 1 and (Priority = 2 or Priority = 3)"; Undo
 			// then has nothing to take back, and a paste into "Estimate = 9 and Estimate = 8" adds the line.
 			Func<ICondition> rule = () => new LogicAnd(new Equals(Field("Priority"), new Literal(1m)),
 				new LogicOr(new Equals(Field("Priority"), new Literal(2m)), new Equals(Field("Priority"), new Literal(3m))));
-			ConditionUI condition = Get<ConditionUI>("validCondition");
 			condition.Display(rule());
 			typeof(GroupableControl).GetProperty("Selected", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(condition, true);
 			Assert.True(condition.Copy());

@@ -356,10 +356,10 @@ namespace WelveTec.Envalidate.UI
 			}
 			else if (command.Text == "Un-group")
 			{
-				// Un-group highlights this control, or its parent when this control is the
-				// parent's right operand.
+				// Un-group highlights this control, or the topmost of the parents that each hold
+				// the one below as their right operand.
 				IEnvalidateUI root = this;
-				while (root.ParentUI is ExpressionUI && ((ExpressionUI)root.ParentUI).RightValueControl == this)
+				while (root.ParentUI is ExpressionUI && ((ExpressionUI)root.ParentUI).RightValueControl == root)
 				{
 					root = root.ParentUI;
 				}

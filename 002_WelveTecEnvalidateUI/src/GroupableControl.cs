@@ -76,10 +76,10 @@ namespace WelveTec.Envalidate.UI
 		public static bool ClipboardContainsEnvalidateFormat()
 		{
 			// True when the clipboard holds either the condition format or the expression format,
-			// so a paste is possible.
+			// so a paste is possible; an empty clipboard may give no data object at all.
 			IDataObject data=Clipboard.GetDataObject();
 
-			if(data.GetDataPresent(_clipboardFormatConditionUI.Name) || data.GetDataPresent(_clipboardFormatExpressionUI.Name) )
+			if(data != null && (data.GetDataPresent(_clipboardFormatConditionUI.Name) || data.GetDataPresent(_clipboardFormatExpressionUI.Name)) )
 			{
 				return true;
 			}
@@ -1249,7 +1249,7 @@ namespace WelveTec.Envalidate.UI
 
 				IDataObject dataObject=Clipboard.GetDataObject();
 
-				if(dataObject.GetDataPresent(GetClipboardFormat().Name))
+				if(dataObject != null && dataObject.GetDataPresent(GetClipboardFormat().Name))
 				{
 					object value=dataObject.GetData(GetClipboardFormat().Name);
 
