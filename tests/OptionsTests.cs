@@ -135,7 +135,7 @@ namespace WelveTec.Tests
 			Assert.True(rule.ValidCondition.IsEquivalent(new LessOrEqual(Field("Priority"), new Literal(5m))));
 		}
 
-		private static T Find<T>(Control parent) where T : Control
+		internal static T Find<T>(Control parent) where T : Control
 		{
 			foreach (Control control in parent.Controls)
 			{

@@ -93,8 +93,8 @@ namespace WelveTec.Tests
 		[Fact]
 		public void ItemWithoutOwnerOrPropertyChangesNothing()
 		{
-			// EnvalidateUIBase.CreateUndoItemForRootDelete records such items: no owner, or the
-			// removed condition itself as the owner of "ActiveCondition".
+			// EnvalidateUIBase.CreateUndoItemForRootDelete records one with no owner when no rule
+			// member held the removed value; an owner without the named property is the same.
 			LogicAnd node = new LogicAnd(_a, _b);
 			UndoChain chain = new UndoChain(100);
 			chain.AddUndoItem(new PropertyChangeUndoItem(null, node, null, null));

@@ -263,6 +263,8 @@ namespace WelveTec.Envalidate.UI
 			if(e.KeyCode == Keys.Delete)
 			{
 				ClearEntityValue();
+				GetRoot().LayoutControls();
+				OnValueChanged(new EventArgs());
 			}
 		}
 		#endregion

@@ -1602,17 +1602,17 @@ namespace WelveTec.Envalidate.UI
             // it. If none of them match, the item is recorded with no owner or name.
             if (rule.ActiveCondition == _value)
             {
-                memberOwner = rule.ActiveCondition;
+                memberOwner = rule;
                 memberName = "ActiveCondition";
             }
             else if (rule.ValidCondition == _value)
             {
-                memberOwner = rule.ValidCondition;
+                memberOwner = rule;
                 memberName = "ValidCondition";
             }
             else if (rule.Message == _value)
             {
-                memberOwner = rule.Message;
+                memberOwner = rule;
                 memberName = "Message";
             }
 
@@ -2102,6 +2102,7 @@ namespace WelveTec.Envalidate.UI
                 string[] lines = textBox.Lines;
                 int totalLength = 0;
                 int yOffset = 0;
+                Graphics graphics = textBox.CreateGraphics();
                 foreach (string oline in lines)
                 {
                     string line = oline;
@@ -2115,7 +2116,7 @@ namespace WelveTec.Envalidate.UI
                     // Each line counts as one row plus one more row for every full textbox width
                     // its measured text spans. A 250-pixel line in a 100-pixel-wide box adds 1 + 2
                     // = 3 rows.
-                    int length = (int)textBox.CreateGraphics().MeasureString(line, textBox.Font).Width;
+                    int length = (int)graphics.MeasureString(line, textBox.Font).Width;
                     
                     yOffset++;
                     yOffset += length / textBox.Width;
@@ -2139,6 +2140,7 @@ namespace WelveTec.Envalidate.UI
                         break;
                     }
                 }
+                graphics.Dispose();
 
                 // Rows are turned into pixels using the font height. Three rows at a 13-pixel font
                 // give a 39-pixel offset below the top of the textbox.

@@ -249,6 +249,7 @@ namespace WelveTec.Envalidate.UI
 
 			this.SetText(); 
 			this.GetRoot().LayoutControls(); 
+			this.OnValueChanged(new EventArgs());
 		}
 
 		private void textBox_KeyUp(object sender, System.Windows.Forms.KeyEventArgs e)
@@ -256,6 +257,8 @@ namespace WelveTec.Envalidate.UI
 			if (e.KeyCode == Keys.Delete) 
 			{
 				ClearGlobalValue(); 
+				this.GetRoot().LayoutControls();
+				this.OnValueChanged(new EventArgs());
 			}
 		}
 

@@ -187,11 +187,13 @@ namespace WelveTec.Envalidate.UI
 				{
         			// 24 pixels are allowed beyond the text for the picker's check box and
         			// drop-down button.
-        			return (int)Math.Max(MIN_WIDTH_DATETIMEPICKER, (_editControl.CreateGraphics().MeasureString(((DateTimePicker)_editControl).Text, _editControl.Font).Width + 24));
+        			using (Graphics g = _editControl.CreateGraphics())
+        				return (int)Math.Max(MIN_WIDTH_DATETIMEPICKER, (g.MeasureString(((DateTimePicker)_editControl).Text, _editControl.Font).Width + 24));
 				}
 				else if (_editControl is NumericUpDown)
 				{
-					return (int)Math.Max(MIN_WIDTH_NUMERICUPDOWN, (_editControl.CreateGraphics().MeasureString(((NumericUpDown)_editControl).Text, _editControl.Font).Width + 18));
+					using (Graphics g = _editControl.CreateGraphics())
+						return (int)Math.Max(MIN_WIDTH_NUMERICUPDOWN, (g.MeasureString(((NumericUpDown)_editControl).Text, _editControl.Font).Width + 18));
 				}
 				else if (_editControl is TimeSpanUI)
 				{
@@ -208,7 +210,9 @@ namespace WelveTec.Envalidate.UI
 		private int GetTextBoxWidth()
 		{
 			AutoBorderTextBox autoBorderTextBox = (AutoBorderTextBox)this._editControl;
-			int width = (int)Math.Max(MIN_WIDTH_TEXTBOX, (_editControl.CreateGraphics().MeasureString(autoBorderTextBox.Text, _editControl.Font).Width + TEXTBOX_BUFFER));
+			Graphics graphics = _editControl.CreateGraphics();
+			int width = (int)Math.Max(MIN_WIDTH_TEXTBOX, (graphics.MeasureString(autoBorderTextBox.Text, _editControl.Font).Width + TEXTBOX_BUFFER));
+			graphics.Dispose();
 			string val = autoBorderTextBox.Text;
 			string[] split = val.Split(new char[] { Environment.NewLine.ToCharArray()[0] });
 			int lines = split.Length;
@@ -273,12 +277,14 @@ namespace WelveTec.Envalidate.UI
 			}
 			else if (_editControl is DateTimePicker)
 			{
-				_editControl.Width = (int)Math.Max(MIN_WIDTH_DATETIMEPICKER, (_editControl.CreateGraphics().MeasureString(((DateTimePicker)_editControl).Text, _editControl.Font).Width + 24));
+				using (Graphics g = _editControl.CreateGraphics())
+					_editControl.Width = (int)Math.Max(MIN_WIDTH_DATETIMEPICKER, (g.MeasureString(((DateTimePicker)_editControl).Text, _editControl.Font).Width + 24));
 			}
 			else if (_editControl is NumericUpDown)
 			{
 				// 18 is the measured width of the up/down arrows
-				_editControl.Width = (int)Math.Max(MIN_WIDTH_NUMERICUPDOWN, (_editControl.CreateGraphics().MeasureString(((NumericUpDown)_editControl).Text, _editControl.Font).Width + 18));
+				using (Graphics g = _editControl.CreateGraphics())
+					_editControl.Width = (int)Math.Max(MIN_WIDTH_NUMERICUPDOWN, (g.MeasureString(((NumericUpDown)_editControl).Text, _editControl.Font).Width + 18));
 			}
 			else if (_editControl is TimeSpanUI)
 			{
@@ -304,7 +310,8 @@ namespace WelveTec.Envalidate.UI
 		private void LayoutTextBox()
 		{
 			AutoBorderTextBox autoBorderTextBox = (AutoBorderTextBox)this._editControl;
-			int width = (int)Math.Max(MIN_WIDTH_TEXTBOX, (_editControl.CreateGraphics().MeasureString(autoBorderTextBox.Text, _editControl.Font).Width + TEXTBOX_BUFFER));
+			Graphics graphics = _editControl.CreateGraphics();
+			int width = (int)Math.Max(MIN_WIDTH_TEXTBOX, (graphics.MeasureString(autoBorderTextBox.Text, _editControl.Font).Width + TEXTBOX_BUFFER));
 			string text = autoBorderTextBox.Text;
 			// Splitting uses only the first character of NewLine, so on Windows lines are counted
 			// by carriage returns.
@@ -341,7 +348,7 @@ namespace WelveTec.Envalidate.UI
 				int fixedWidth = Math.Max(BaseWidth - LiteralUI.X_MARGIN + 2, MIN_WIDTH_TEXTBOX);
 				foreach (string line in split)
 				{
-					int extraLines = (int)_editControl.CreateGraphics().MeasureString(line, _editControl.Font).Width;
+					int extraLines = (int)graphics.MeasureString(line, _editControl.Font).Width;
 					// Each line adds one row per full fixedWidth of its measured text. A 400-pixel
 					// line at 167 adds 2 rows.
 					lines = lines + (extraLines / fixedWidth);
@@ -358,6 +365,7 @@ namespace WelveTec.Envalidate.UI
 					autoBorderTextBox.Height = newHeight;
 				}
 			}
+			graphics.Dispose();
 		}
 		#endregion
 
@@ -641,7 +649,7 @@ namespace WelveTec.Envalidate.UI
 				{
 					//if the reason we're not the correct type is that we're recently made changes we should just
 					//set our _typeMode to the type of the value that we have 
-					_typeMode = GetTypeMode(_displayInfo.ReturnType);
+					_typeMode = GetTypeMode(_displayInfo == null ? typeof(string) : _displayInfo.ReturnType);
 				}
 				else
 				{
@@ -805,16 +813,17 @@ namespace WelveTec.Envalidate.UI
 		private void SetLiteralValue()
 		{
 			// A missing value gets the default for the display type. An existing value is
-			// converted so it fits the control about to show it.
+			// converted so it fits the control about to show it; with no display info it is kept
+			// for the text box.
 			if (_literal.Value == null)
 			{
-				_literal.Value = GetDefaultValue( _displayInfo.ReturnType );
+				_literal.Value = GetDefaultValue( _displayInfo == null ? null : _displayInfo.ReturnType );
 				if (_literal.Value == null)
 				{
 					_literal.Value = "";
 				}
 			}
-			else
+			else if (_displayInfo != null)
 			{
 				_literal.Value = this.GetValueInPrescribedType();
 			}
@@ -830,7 +839,7 @@ namespace WelveTec.Envalidate.UI
 			// info.
 			Control oldControl = _editControl;
 
-			if (_displayInfo.IsListDisplayProperty)
+			if (_displayInfo != null && _displayInfo.IsListDisplayProperty)
 			{
 				this._editControl = new EntityMenu.MenuTextBox();
 				EntityMenu.MenuTextBox menuTextBox = (EntityMenu.MenuTextBox)this._editControl;
@@ -906,10 +915,10 @@ namespace WelveTec.Envalidate.UI
 					this.Controls.Add(_editControl);
 					NumericUpDown nud = (NumericUpDown)this._editControl;
 					nud.BorderStyle = BorderStyle.None;
-					// Limits the range to plus or minus 9999999999. Only decimal, double and float
-					// show 2 decimal places; integer types show none.
-					nud.Minimum = new decimal(-9999999999);
-					nud.Maximum = new decimal(9999999999);
+					// The range is the whole of decimal, so any converted value fits. Only decimal,
+					// double and float show 2 decimal places; integer types show none.
+					nud.Minimum = decimal.MinValue;
+					nud.Maximum = decimal.MaxValue;
 					if (_displayInfo.ReturnType == typeof(decimal) ||
 						_displayInfo.ReturnType == typeof(double) ||
 						_displayInfo.ReturnType == typeof(float))
@@ -948,18 +957,20 @@ namespace WelveTec.Envalidate.UI
 					((TimeSpanUI)_editControl).ValueChanged += new EventHandler(EditControl_ValueChanged);
 				}
 			}
-			// Taken right after creation, while the control is still single-line. LayoutTextBox
-			// uses it as the one-row height.
-			_baseEditControlHeight = _editControl.Height;
+			// Taken only for a new control, while it is still single-line. LayoutTextBox uses it
+			// as the one-row height.
+			if (_editControl != oldControl) _baseEditControlHeight = _editControl.Height;
 
-			// The old control is removed only after its replacement has been added, and mouse
-			// events are hooked only for a new control so handlers are not attached twice.
+			// The old control is removed and disposed only after its replacement has been added,
+			// and mouse events are hooked only for a new control so handlers are not attached
+			// twice.
 			if (_editControl != oldControl)
 			{
 				HookupEditControlMouseEvents();
 				if (this.Controls.Contains(oldControl))
 				{
 					this.Controls.Remove(oldControl);
+					oldControl.Dispose();
 				}
 			}
 		}
@@ -1092,7 +1103,8 @@ namespace WelveTec.Envalidate.UI
 
 		/// <summary>
 		/// Converts the current value to the prescribed type. Empty strings, DateTime values going
-		/// to numeric or bool, and format or cast failures all fall back to GetDefaultValue.
+		/// to numeric or bool, and format, cast or overflow failures all fall back to
+		/// GetDefaultValue.
 		/// </summary>
 		private object GetValueInPrescribedType()
 		{
@@ -1153,6 +1165,10 @@ namespace WelveTec.Envalidate.UI
 				return GetDefaultValue(_displayInfo.ReturnType);
 			}
 			catch (InvalidCastException)
+			{
+				return GetDefaultValue(_displayInfo.ReturnType);
+			}
+			catch (OverflowException)
 			{
 				return GetDefaultValue(_displayInfo.ReturnType);
 			}

@@ -67,8 +67,7 @@ namespace WelveTec.Envalidate.UI
 
 			ClearControls();
 
-			// A null parameter leaves the control empty; MinimumWidth then throws because no
-			// editor exists.
+			// A null parameter leaves the control empty, with no editor.
 			if (_value != null)
 			{
                 SetupValueControl(_value.Value, this, null, ref _valueUI);
@@ -85,7 +84,7 @@ namespace WelveTec.Envalidate.UI
 		{
 			get
 			{
-				return _valueUI.MinimumWidth;
+				return (_valueUI != null) ? _valueUI.MinimumWidth : 0;
 			}
 		}
 

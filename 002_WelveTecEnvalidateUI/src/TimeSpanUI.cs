@@ -125,13 +125,14 @@ namespace WelveTec.Envalidate.UI
 			this.days.BackColor = System.Drawing.SystemColors.Window;
 			this.days.BorderStyle = System.Windows.Forms.BorderStyle.None;
 			this.days.Location = new System.Drawing.Point(2, 0);
+			// The most whole days a TimeSpan holds whatever the time of day.
 			this.days.Maximum = new System.Decimal(new int[] {
-																 1000000000,
+																 10675198,
 																 0,
 																 0,
 																 0});
 			this.days.Minimum = new System.Decimal(new int[] {
-																 1000000000,
+																 10675198,
 																 0,
 																 0,
 																 -2147483648});
@@ -282,11 +283,17 @@ namespace WelveTec.Envalidate.UI
 			_loading = true;
 			try 
 			{
+				// Each part's limits are set before it is written, and below a nonzero part only
+				// the magnitude is shown, as SetLimits allows: -1.02:00:00 shows days -1, hours 2.
 				days.Value = _value.Days;
-				hours.Value = _value.Hours;
-				minutes.Value = _value.Minutes;
-				seconds.Value = _value.Seconds;
-				milliseconds.Value = _value.Milliseconds;
+				SetLimits(days, hours);
+				hours.Value = days.Value == 0 ? _value.Hours : Math.Abs(_value.Hours);
+				SetLimits(hours, minutes);
+				minutes.Value = hours.Value == 0 ? _value.Minutes : Math.Abs(_value.Minutes);
+				SetLimits(minutes, seconds);
+				seconds.Value = minutes.Value == 0 ? _value.Seconds : Math.Abs(_value.Seconds);
+				SetLimits(seconds, milliseconds);
+				milliseconds.Value = seconds.Value == 0 ? _value.Milliseconds : Math.Abs(_value.Milliseconds);
 				SetLimits();
 			} 
 			finally 
@@ -338,27 +345,29 @@ namespace WelveTec.Envalidate.UI
 		private void ResizeControl() 
 		{
 			int left = 4;
+			Graphics graphics = CreateGraphics();
 			days.Left = left;
 			// Each spinner gets the width of its current text plus a 4 pixel gap, and each label
 			// its AutoSize width plus 4; the control's width is the total.
-			left = left += (int) days.CreateGraphics().MeasureString(days.Text, days.Font).Width + 4;
+			left = left += (int) graphics.MeasureString(days.Text, days.Font).Width + 4;
 			dayLabel.Left = left;
 			left = left += dayLabel.Width + 4;
 			hours.Left = left;
-			left = left += (int) hours.CreateGraphics().MeasureString(hours.Text, hours.Font).Width + 4;
+			left = left += (int) graphics.MeasureString(hours.Text, hours.Font).Width + 4;
 			colon1Label.Left = left;
 			left = left += colon1Label.Width + 4;
 			minutes.Left = left;
-			left = left += (int) minutes.CreateGraphics().MeasureString(minutes.Text, minutes.Font).Width + 4;
+			left = left += (int) graphics.MeasureString(minutes.Text, minutes.Font).Width + 4;
 			colon2Label.Left = left;
 			left = left += colon2Label.Width + 4;
 			seconds.Left = left;
-			left = left += (int) seconds.CreateGraphics().MeasureString(seconds.Text, seconds.Font).Width + 4;
+			left = left += (int) graphics.MeasureString(seconds.Text, seconds.Font).Width + 4;
 			colon3Label.Left = left;
 			left = left += colon3Label.Width + 4;
 			milliseconds.Left = left;
-			left = left += (int) milliseconds.CreateGraphics().MeasureString(milliseconds.Text, milliseconds.Font).Width + 4;
+			left = left += (int) graphics.MeasureString(milliseconds.Text, milliseconds.Font).Width + 4;
 			Width = left;
+			graphics.Dispose();
 		}
 
 		private void TimeSpanUI_BackColorChanged(object sender, System.EventArgs e)
