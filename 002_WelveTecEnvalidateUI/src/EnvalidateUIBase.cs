@@ -192,9 +192,9 @@ namespace WelveTec.Envalidate.UI
                 }
 
                 //remove the invalid operators
-                foreach (object obj in itemsToRemove)
+                foreach (object menuItem in itemsToRemove)
                 {
-                    menuTextBox.MenuItems.Remove(obj);
+                    menuTextBox.MenuItems.Remove(menuItem);
                 }
             }
         }
@@ -1880,7 +1880,7 @@ namespace WelveTec.Envalidate.UI
             get
             {
                 // All controls in one tree share the root's ToolTip so that there is one tooltip
-                // owner. The code's own note ties this to remote desktop display.
+                // owner.
                 if (!IsRoot && GetRoot() is EnvalidateUIBase)
                 {
                     //the controls on this envalidate ui need to use the same tooltip object as the parent.
@@ -2195,18 +2195,18 @@ namespace WelveTec.Envalidate.UI
 
             bool isNewLine = false;
 
-            IEnvalidateUI uiParent = control as IEnvalidateUI;
+            IEnvalidateUI uiControl = control as IEnvalidateUI;
 
             //don't allow a new line if this is the first item
             if (CurrentX == AutoScrollPosition.X)
             {
                 allowNewLine = false;
             }
-            if (uiParent != null)
+            if (uiControl != null)
             {
                 // Nested editors are tested for wrapping against their minimum width, not their
                 // current width, so they can shrink to fit on the line.
-                isNewLine = CurrentX + uiParent.MinimumWidth + BaseLeft > (BaseWidth - RIGHT_MARGIN);
+                isNewLine = CurrentX + uiControl.MinimumWidth + BaseLeft > (BaseWidth - RIGHT_MARGIN);
             }
 
             if (forceWidth > 0 && control.Width != forceWidth)
@@ -2214,7 +2214,7 @@ namespace WelveTec.Envalidate.UI
                 control.Width = forceWidth;
             }
 
-            if (uiParent == null)
+            if (uiControl == null)
             {
                 isNewLine = CurrentX + control.Width + BaseLeft > (BaseWidth - RIGHT_MARGIN);
             }
@@ -2245,7 +2245,7 @@ namespace WelveTec.Envalidate.UI
 
                 // Nested editors are told the x position they continue from and are placed at x =
                 // 0.
-                if (uiParent != null)
+                if (uiControl != null)
                 {
                     euiBase.SetStartingLocation(ref location);                    
                 }
@@ -2255,13 +2255,13 @@ namespace WelveTec.Envalidate.UI
                     control.Location = location;
                 }
 
-                if (uiParent != null)
+                if (uiControl != null)
                 {
                     // StartNewLine already laid out a control that wrapped, so only controls that
                     // stayed on the line are laid out here.
                     if (!forceNewLine && (!isNewLine || !allowNewLine))
                     {
-                        uiParent.LayoutControls();
+                        uiControl.LayoutControls();
                     }
                 }
 

@@ -745,7 +745,7 @@ namespace WelveTec.Envalidate.UI
 				//find topmost grouping object
 				GroupableControl parent=this;
 				// The top of the selected run climbs through same-type parents while they are
-				// selected. The bottom (see 723) descends through selected same-type right values.
+				// selected. The bottom descends through selected same-type right values.
 				while(parent.ParentUI!=null && parent.ParentUI.GetType()==GetType() && ((GroupableControl)parent.ParentUI).Selected)
 				{
 					parent=(GroupableControl)parent.ParentUI;
@@ -1383,11 +1383,11 @@ namespace WelveTec.Envalidate.UI
 							{
 								if(GetLeftValue(value)==null)
 								{
-									object x=GetRightValue(value);
+									object pastedRightValue=GetRightValue(value);
 									ReplaceLeftValue(value,GetRightValue(grandChildValue));
 									ReplaceRightValue(grandChildValue,value);
 									ReplaceRightValue(value,GetRightValue(leftValue));
-									ReplaceRightValue(leftValue,x);
+									ReplaceRightValue(leftValue,pastedRightValue);
 								}
 								else if(GetRightValue(value)==null)
 								{

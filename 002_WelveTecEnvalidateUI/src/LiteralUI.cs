@@ -304,7 +304,7 @@ namespace WelveTec.Envalidate.UI
 				this.Height = _editControl.Height;
 			}
 
-			this.SetMemberToolTips((string)UIData.ToolTips[0]);
+			this.SetMemberToolTips((string)UIData.ToolTips[(int)ToolTipHelp.Literal]);
 		}
 
 		private void LayoutTextBox()
@@ -348,10 +348,10 @@ namespace WelveTec.Envalidate.UI
 				int fixedWidth = Math.Max(BaseWidth - LiteralUI.X_MARGIN + 2, MIN_WIDTH_TEXTBOX);
 				foreach (string line in split)
 				{
-					int extraLines = (int)graphics.MeasureString(line, _editControl.Font).Width;
+					int lineWidth = (int)graphics.MeasureString(line, _editControl.Font).Width;
 					// Each line adds one row per full fixedWidth of its measured text. A 400-pixel
 					// line at 167 adds 2 rows.
-					lines = lines + (extraLines / fixedWidth);
+					lines = lines + (lineWidth / fixedWidth);
 				}
 				if (autoBorderTextBox.Width != fixedWidth)
 				{

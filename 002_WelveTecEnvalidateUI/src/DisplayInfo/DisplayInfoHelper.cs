@@ -289,9 +289,7 @@ namespace WelveTec.Envalidate.UI.DisplayInfo
             
             // With an empty path the string overload finds no member name and returns null, so a
             // bare entity reference has no record of its own.
-            DisplayInfoRecord baseItem = GetDisplayInfoRecord(GetBaseEntityName(dataValue), new MemberProvider(varBaseItem), dataValue.Path);
-
-            return baseItem;
+            return GetDisplayInfoRecord(GetBaseEntityName(dataValue), new MemberProvider(varBaseItem), dataValue.Path);
         }
         
         /// <summary>
@@ -329,23 +327,23 @@ namespace WelveTec.Envalidate.UI.DisplayInfo
             Type returnType;
             // Otherwise the base value's own record is resolved recursively, so a chain of calls
             // builds on the record of each link below it.
-            DisplayInfoRecord baseReturnType = GetDisplayInfoRecord(functionValue.BaseValue, aggregateTypes);
+            DisplayInfoRecord baseRecord = GetDisplayInfoRecord(functionValue.BaseValue, aggregateTypes);
 
-            if (baseReturnType != null && baseReturnType.ReturnType != null) 
+            if (baseRecord != null && baseRecord.ReturnType != null) 
             {
                 // Indexing a collection through get_Item takes the element type from the
                 // collection record's ItemType rather than from the indexer's declared return
                 // type.
-                if (TypeChecker.TypeIsCollection(baseReturnType.ReturnType) && functionValue.MethodName == "get_Item") 
+                if (TypeChecker.TypeIsCollection(baseRecord.ReturnType) && functionValue.MethodName == "get_Item") 
                 {
                     // When the collection record has no ItemType, the code falls through and
                     // reflects on the collection type like any other method call.
-                    if (baseReturnType.ItemType != null) 
+                    if (baseRecord.ItemType != null) 
                     {
-                        return new DisplayInfoRecord(baseReturnType.ItemType);
+                        return new DisplayInfoRecord(baseRecord.ItemType);
                     }
                 }
-                returnType = baseReturnType.ReturnType;
+                returnType = baseRecord.ReturnType;
             }
             else 
             {
@@ -1040,12 +1038,12 @@ namespace WelveTec.Envalidate.UI.DisplayInfo
         public MemberProvider GetCollectionItemType(AggregateFunction aggregateFunction, IList aggregateTypes) 
         {
             // The entity name is empty when the collection's root is not a DataValue.
-            string baseName = GetBaseEntityName(aggregateFunction.Collection);
+            string entityName = GetBaseEntityName(aggregateFunction.Collection);
 
             // For a DataTable entity the collection's type is resolved directly; a multi-row table
             // is rewrapped as a provider over just its InnerType, and that provider describes the
             // items.
-            if (UIData.EntityTypes[baseName] as DataTable != null) 
+            if (UIData.EntityTypes[entityName] as DataTable != null) 
             {
                 MemberProvider collectionType = GetReturnType(aggregateFunction.Collection, aggregateTypes);
                 if (collectionType.IsMultiRowTable) 

@@ -111,13 +111,13 @@ namespace WelveTec.Envalidate.UI.EntityMenu
 				// FileNotFoundException; such entries are dropped for this menu only.
 				try
 				{
-					BindingFlags flags2 =
+					BindingFlags bindingFlags =
 						BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public;
 					Type type = entry.Value as Type;
 
 					if (entry.Value is DataTable ||
-						(type != null && (type.GetProperties(flags2).Length > 0 ||
-						type.GetFields(flags2).Length > 0)))
+						(type != null && (type.GetProperties(bindingFlags).Length > 0 ||
+						type.GetFields(bindingFlags).Length > 0)))
 					{
 						entityItemList.Add(CreateItemFromEntityTypeEntry(entry, flags));
 					}
