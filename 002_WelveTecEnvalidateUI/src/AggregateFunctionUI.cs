@@ -135,16 +135,16 @@ namespace WelveTec.Envalidate.UI
 			_aggregateFunctionList.SetSelectedItem(_aggregateFunction.GetType());
 
 			_aggregateFunctionList.SelectedItemChanged += new EventHandler(AggregateFunctionList_SelectedItemChanged);
-			ToolTipControl.SetToolTip(_aggregateFunctionList.TextBox,(string)UIData.ToolTips[10]);
+			ToolTipControl.SetToolTip(_aggregateFunctionList.TextBox,(string)UIData.ToolTips[(int)ToolTipHelp.AggregateFunction]);
 			Command.BindCommands(_aggregateFunctionList,this);
 
 			SetupValueControl(_aggregateFunction.Collection, this, null, ref _collectionUI);
 			_collectionUI.ValueChanged += new EventHandler(_collectionUI_ValueChanged);
-			ToolTipControl.SetToolTip((Control)_collectionUI, (string)UIData.ToolTips[11]);
+			ToolTipControl.SetToolTip((Control)_collectionUI, (string)UIData.ToolTips[(int)ToolTipHelp.AggregateFunctionCollection]);
 
 			SetupValueControl(_aggregateFunction.Field, this, null, ref _fieldUI);
 			_fieldUI.ValueChanged += new EventHandler(_fieldUI_ValueChanged);
-			ToolTipControl.SetToolTip((Control)_fieldUI, (string)UIData.ToolTips[12]);
+			ToolTipControl.SetToolTip((Control)_fieldUI, (string)UIData.ToolTips[(int)ToolTipHelp.AggregateFunctionField]);
 
 			_comma1 = new Label();
 			_comma1.Text = ",";
@@ -160,7 +160,7 @@ namespace WelveTec.Envalidate.UI
 
 				_conditionUI.SetupControls(_aggregateFunction.Condition);
 				_conditionUI.ValueChanged += new EventHandler(_conditionUI_ValueChanged);
-				ToolTipControl.SetToolTip((Control)_conditionUI, (string)UIData.ToolTips[13]);
+				ToolTipControl.SetToolTip((Control)_conditionUI, (string)UIData.ToolTips[(int)ToolTipHelp.AggregateFunctionCondition]);
 
 				_comma2 = new Label();
 				_comma2.Text = ",";

@@ -39,8 +39,8 @@ namespace WelveTec.Envalidate.UI
 			foreach (ValidationRule rule in brokenRules)
 			{
 				string message = rule.Name + ": " +  rule.MessageText;
-				ItemFinder items = new ItemFinder();
-				ICollection dataList = items.FindItems(rule.ValidCondition, typeof(DataValue));
+				ItemFinder finder = new ItemFinder();
+				ICollection dataList = finder.FindItems(rule.ValidCondition, typeof(DataValue));
 				foreach (DataValue value in dataList)
 				{
 					Control control;

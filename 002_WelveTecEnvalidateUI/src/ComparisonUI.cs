@@ -92,8 +92,8 @@ namespace WelveTec.Envalidate.UI
 			// type is selected.
 			_comparisonOperator.AddMenuItems(UIData.ComparisonOperators);
 			_comparisonOperator.SetSelectedItem(_comparison.GetType());
-			((MenuTextBox)_comparisonOperator).SelectedItemChanged += new EventHandler(_comparisonOperator_SelectedItemChanged);
-			ToolTipControl.SetToolTip(_comparisonOperator.TextBox, (string)UIData.ToolTips[5]);
+			_comparisonOperator.SelectedItemChanged += new EventHandler(_comparisonOperator_SelectedItemChanged);
+			ToolTipControl.SetToolTip(_comparisonOperator.TextBox, (string)UIData.ToolTips[(int)ToolTipHelp.ComparisonOperator]);
 			Command.BindCommands(_comparisonOperator, this);
 
 			if (_comparison.RightValue != null)
@@ -101,7 +101,7 @@ namespace WelveTec.Envalidate.UI
 				// The left tooltip is set only when a right value exists, so a one-sided
 				// comparison keeps its left control's tooltip.
 				ToolTipControl.SetToolTip((Control)_leftValue, 
-					(string)UIData.ToolTips[6]);
+					(string)UIData.ToolTips[(int)ToolTipHelp.ComparisonValue]);
 				
 				if (_rightValue != null)
 					_rightValue.ValueChanged -=new EventHandler(_rightValue_ValueChanged);
@@ -109,7 +109,7 @@ namespace WelveTec.Envalidate.UI
 				SetupValueControl(_comparison.RightValue, this, _rightValue, ref _rightValue);
 				_rightValue.ValueChanged +=new EventHandler(_rightValue_ValueChanged);
 				ToolTipControl.SetToolTip((Control)_rightValue, 
-					(string)UIData.ToolTips[6]);
+					(string)UIData.ToolTips[(int)ToolTipHelp.ComparisonValue]);
 			}
 			else
 			{
@@ -170,7 +170,7 @@ namespace WelveTec.Envalidate.UI
 			else if(command.Text == "Change to All/Any")
 			{
 				LogicOperators.ConditionIteratorBase op = new LogicOperators.LogicAll();
-				op.Condition = (ICondition)_comparison;
+				op.Condition = _comparison;
 				((EnvalidateUIBase)ParentUI).ReplaceValueOrChild(op, this.Value);
 			}
 			else 

@@ -147,7 +147,7 @@ namespace WelveTec.Envalidate.UI
 			_logicOperator.SetSelectedItem(_iterator.GetType());
 			_logicOperator.SelectedItemChanged += 
 				new EventHandler(LogicOperator_SelectedItemChanged);
-			ToolTipControl.SetToolTip(_logicOperator.TextBox, (string) UIData.ToolTips[14]);
+			ToolTipControl.SetToolTip(_logicOperator.TextBox, (string) UIData.ToolTips[(int)ToolTipHelp.ConditionIterator]);
 			Command.BindCommands(_logicOperator, this);
 		
 			// Creates the collection editor and stores it in _collectionUI through the ref
@@ -155,7 +155,7 @@ namespace WelveTec.Envalidate.UI
 			SetupValueControl(_iterator.Collection, this, null, ref _collectionUI);
 			_collectionUI.ValueChanged += 
 				new EventHandler(_collectionUI_ValueChanged);
-			ToolTipControl.SetToolTip((Control) _collectionUI, (string) UIData.ToolTips[15]);
+			ToolTipControl.SetToolTip((Control) _collectionUI, (string) UIData.ToolTips[(int)ToolTipHelp.ConditionIteratorCollection]);
 
 			_comma1 = new Label();
 			_comma1.Text = ",";
@@ -169,7 +169,7 @@ namespace WelveTec.Envalidate.UI
 			_entityName.TextChanged += 
 				new EventHandler(_entityName_TextChanged);
 			_entityName.Name = "TextBox";
-			ToolTipControl.SetToolTip(_entityName.TextBox, (string) UIData.ToolTips[16]);
+			ToolTipControl.SetToolTip(_entityName.TextBox, (string) UIData.ToolTips[(int)ToolTipHelp.ConditionIteratorEntity]);
 			Command.BindCommands(_entityName, this);
 			Controls.Add(_entityName);
 
@@ -182,7 +182,7 @@ namespace WelveTec.Envalidate.UI
 				_conditionUI.SetupControls(_iterator.Condition);
 				_conditionUI.ValueChanged += 
 					new EventHandler(_conditionUI_ValueChanged);
-				ToolTipControl.SetToolTip((Control) _conditionUI, (string) UIData.ToolTips[17]);
+				ToolTipControl.SetToolTip((Control) _conditionUI, (string) UIData.ToolTips[(int)ToolTipHelp.ConditionIteratorCondition]);
 
 				_comma2 = new Label();
 				_comma2.Text = ",";

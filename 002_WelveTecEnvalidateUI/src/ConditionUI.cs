@@ -19,7 +19,7 @@ namespace WelveTec.Envalidate.UI
     public class ConditionUI : GroupableControl
     {
         /// <summary>
-        /// Holds no components in the shown code, so Dispose only releases it when something has
+        /// Holds no components, so Dispose only releases it when something has
         /// assigned it.
         /// </summary>
         private System.ComponentModel.Container components = null;

@@ -133,7 +133,7 @@ namespace WelveTec.Envalidate.UI
 			this.Width = textBox.Width;
 			this.Height = textBox.Height; 
 
-			SetMemberToolTips((string) UIData.ToolTips[1]);
+			SetMemberToolTips((string) UIData.ToolTips[(int)ToolTipHelp.DataValue]);
 		}
 		
 		/// <summary>
@@ -224,7 +224,7 @@ namespace WelveTec.Envalidate.UI
 			// limited to collections and methods; otherwise all items are offered, filtered by the
 			// aggregate collection types.
 			if(ParentUI is AggregateFunctionUI && 
-				(object) ((AggregateFunction) ((AggregateFunctionUI) ParentUI).Value).Collection == Value)
+				((AggregateFunction) ((AggregateFunctionUI) ParentUI).Value).Collection == Value)
 			{
 				// The menu is cleared and rebuilt on every show because the choices depend on the
 				// current parent.

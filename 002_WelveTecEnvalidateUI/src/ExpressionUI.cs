@@ -168,7 +168,7 @@ namespace WelveTec.Envalidate.UI
 			// Arithmetic Operator
 			if (baoBase != null && baoBase.RightValue != null)
 			{
-				ToolTipControl.SetToolTip((Control)_leftValue, (string)UIData.ToolTips[8]);
+				ToolTipControl.SetToolTip((Control)_leftValue, (string)UIData.ToolTips[(int)ToolTipHelp.ArithmeticValue]);
 
 				// The operator menu is always replaced rather than reused. Its selection is set
 				// from the runtime type of the expression before the handler is attached, so that
@@ -180,7 +180,7 @@ namespace WelveTec.Envalidate.UI
 				_arithmeticOperator.BringToFront();
 				_arithmeticOperator.SetSelectedItem(_expression.GetType());
 				_arithmeticOperator.SelectedItemChanged += new EventHandler(_arithmeticOperator_SelectedItemChanged);
-				ToolTipControl.SetToolTip((Control)_arithmeticOperator.TextBox, (string)UIData.ToolTips[7]);
+				ToolTipControl.SetToolTip(_arithmeticOperator.TextBox, (string)UIData.ToolTips[(int)ToolTipHelp.ArithmeticOperator]);
 
 				if (_rightValue != null)
 				{
@@ -189,7 +189,7 @@ namespace WelveTec.Envalidate.UI
 
 				EnvalidateUIBase.SetupValueControl(baoBase.RightValue, this, _rightValue, ref _rightValue);
 				_rightValue.ValueChanged += new EventHandler(_rightValue_ValueChanged);
-				ToolTipControl.SetToolTip((Control)_rightValue, (string)UIData.ToolTips[8]);
+				ToolTipControl.SetToolTip((Control)_rightValue, (string)UIData.ToolTips[(int)ToolTipHelp.ArithmeticValue]);
 			}
 			else 
 			{
@@ -569,17 +569,17 @@ namespace WelveTec.Envalidate.UI
 
 		private void _leftValue_ValueChanged(object sender, System.EventArgs e)
 		{
-			IValue rightVal = (IValue)_leftValue.Value;
+			IValue leftVal = (IValue)_leftValue.Value;
 
 			if (_expression is BinaryArithmeticOperatorBase)
 			{
-				((BinaryArithmeticOperatorBase)_expression).LeftValue = rightVal;
+				((BinaryArithmeticOperatorBase)_expression).LeftValue = leftVal;
 			}
 			else
 			{
 				// A non-binary expression is shown whole by the left control, so its new value
 				// replaces the entire expression.
-				_expression = rightVal;
+				_expression = leftVal;
 			}
 
 			OnValueChanged(e);

@@ -133,7 +133,7 @@ namespace WelveTec.Envalidate.UI
 
 			this.Width = textBox.Width; 
 
-			this.SetMemberToolTips((string) UIData.ToolTips[(int)ToolTipTextIndexes.SelectGlobalString]);
+			this.SetMemberToolTips((string) UIData.ToolTips[(int)ToolTipHelp.GlobalReference]);
 		}
 
 		protected override void SetStartingLocation(ref System.Drawing.Point location)

@@ -137,7 +137,7 @@ namespace WelveTec.Envalidate.UI
 
 			// _textBox is read outside the null check, so this runs only after setup.
 			Width = _textBox.Right;
-			SetMemberToolTips((string)UIData.ToolTips[18]);
+			SetMemberToolTips((string)UIData.ToolTips[(int)ToolTipHelp.NestedRule]);
 		}
 
 		protected override void SetStartingLocation(ref System.Drawing.Point location)
@@ -164,7 +164,7 @@ namespace WelveTec.Envalidate.UI
 				// The nested rule becomes the condition of a new LogicAll, which takes its place
 				// in the parent.
 				LogicOperators.ConditionIteratorBase op = new LogicOperators.LogicAll();
-				op.Condition = (ICondition)_nestedRule;
+				op.Condition = _nestedRule;
 				parent.ReplaceValueOrChild(op, this.Value);}
 			else 
 				return false;

@@ -104,7 +104,7 @@ namespace WelveTec.Envalidate.UI
 		{
 			// The tooltip is any configured text, a line break, then "name : type"; the type name
 			// is left off when the type is null.
-			string tip = (string) UIData.ToolTips[ToolTipTypes.ParameterName];
+			string tip = (string) UIData.ToolTips[(int)ToolTipHelp.FunctionParamter];
 
 			if (tip.Length > 0)
 			{

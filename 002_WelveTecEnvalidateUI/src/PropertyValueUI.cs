@@ -225,7 +225,7 @@ namespace WelveTec.Envalidate.UI
 			}
 
 			// Tooltips are set after EndLayout so they apply to the controls as finally placed.
-			SetMemberToolTips((string)UIData.ToolTips[ToolTipTypes.Path]);
+			SetMemberToolTips((string)UIData.ToolTips[(int)ToolTipHelp.PropertyValue]);
 		}
 
 
@@ -314,7 +314,7 @@ namespace WelveTec.Envalidate.UI
 
 			// As the collection of an aggregate function, the menu offers only collections and
 			// methods.
-			if (aggregateParent != null && (object)((AggregateFunction) aggregateParent.Value).Collection == Value)
+			if (aggregateParent != null && ((AggregateFunction) aggregateParent.Value).Collection == Value)
 			{	// Select aggregate function for collection
 				_pathText.AddMenuItems(EntityMenuManager.GetMenuItems(EntityItemTypes.Collections | EntityItemTypes.Methods, null));
 			}
@@ -325,7 +325,7 @@ namespace WelveTec.Envalidate.UI
 				type = DisplayInfoHelper.GetReturnType((IValue) Value, GetAggregateCollectionTypes());
 				// When the return type is unknown, or this is an aggregate function's field, all
 				// entity items are offered, taking the aggregate collection types into account.
-				if (type == null || (aggregateParent != null && (object)((AggregateFunction) aggregateParent.Value).Field == Value))
+				if (type == null || (aggregateParent != null && ((AggregateFunction) aggregateParent.Value).Field == Value))
 				{
 					IList collections = GetAggregateCollectionTypes();
 					_pathText.AddMenuItems(EntityMenuManager.GetMenuItems(EntityItemTypes.All, collections));
