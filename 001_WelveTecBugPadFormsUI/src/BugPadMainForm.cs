@@ -1406,8 +1406,7 @@ namespace WelveTec.BugPadFormsUI
 				BugPadDataSchema.FolderRow folderRow = node.Tag as BugPadDataSchema.FolderRow;
 				if (folderRow != null)
 				{
-					Guid rowID = folderRow.FolderID;
-					if (rowID.Equals(folderID))
+					if (folderRow.FolderID.Equals(folderID))
 					{
 						foldersTreeView.SelectedNode = node;
 						return true;
@@ -1441,8 +1440,8 @@ namespace WelveTec.BugPadFormsUI
 		{
 			TreeNode curNode = new TreeNode(row.FolderName);
 			// Images 0 and 1 are the closed and open folder bitmaps in folderImageList.
-			curNode.ImageIndex = 0;
-			curNode.SelectedImageIndex = 1;
+			curNode.ImageIndex = (int)BugPadImage.FolderClosed;
+			curNode.SelectedImageIndex = (int)BugPadImage.FolderOpen;
 			curNode.Tag = row;
 			parent.Nodes.Add(curNode);
 			// Child folders come from the FolderFolder relation and are added recursively, before
@@ -1470,8 +1469,8 @@ namespace WelveTec.BugPadFormsUI
 		{
 			TreeNode curNode = new TreeNode(row.SearchFolderName);
 			// Image 2 is the search folder bitmap, used for both the normal and selected state.
-			curNode.ImageIndex = 2;
-			curNode.SelectedImageIndex = 2;
+			curNode.ImageIndex = (int)BugPadImage.SearchFolder;
+			curNode.SelectedImageIndex = (int)BugPadImage.SearchFolder;
 			curNode.Tag = row;
 			parent.Nodes.Add(curNode);
 
@@ -2203,7 +2202,7 @@ namespace WelveTec.BugPadFormsUI
 
                 printer.DefaultPageSettings = pageSetupDialog.PageSettings ?? new PageSettings();
                 printer.PrinterSettings = pageSetupDialog.PrinterSettings ?? new PrinterSettings();
-                printPreviewDialog.Document = (PrintDocument)printer;
+                printPreviewDialog.Document = printer;
                 printPreviewDialog.ShowDialog(this);
             }
         }
@@ -3627,12 +3626,12 @@ namespace WelveTec.BugPadFormsUI
 				{
                     if (!UserInfo.CheckPermissionWithMessage(PermissionType.WorkItemDelete, this))
 						return;
-					string sMessageBoxText = "";
+					string pluralSuffix = "";
 					// Adds "s" to the prompt when more than one item is selected.
 					if(bugListView.SelectedItems.Count > 1)
-						sMessageBoxText = "s";
+						pluralSuffix = "s";
 
-					if(MessageBox.Show(this, "Are you sure you want to permanently delete the selected work item" + sMessageBoxText + "?", "Bug Pad", MessageBoxButtons.OKCancel, MessageBoxIcon.Exclamation, MessageBoxDefaultButton.Button1, Helpers.GetRightToLeftOptions(this)) == DialogResult.OK)
+					if(MessageBox.Show(this, "Are you sure you want to permanently delete the selected work item" + pluralSuffix + "?", "Bug Pad", MessageBoxButtons.OKCancel, MessageBoxIcon.Exclamation, MessageBoxDefaultButton.Button1, Helpers.GetRightToLeftOptions(this)) == DialogResult.OK)
 					{
 						foreach (ListViewItem item in bugListView.SelectedItems)
 						{

@@ -66,11 +66,11 @@ namespace WelveTec.BugPadFormsUI
                 }
                 else if (c is TabControl)
                 {
-                    foreach(Control ctl2 in ((TabControl)c).TabPages)
+                    foreach(Control tabPage in ((TabControl)c).TabPages)
                     {
                         // Each tab page gets its own gradient and handlers, since a page paints
                         // over the form behind it.
-                        Register(ctl2);
+                        Register(tabPage);
                     }
                 }
                 else if (c is Panel || c is GroupBox)
