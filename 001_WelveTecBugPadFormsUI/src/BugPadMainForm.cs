@@ -274,7 +274,7 @@ namespace WelveTec.BugPadFormsUI
                 return;
             }
 
-            if (UserInfo.UserIsInRole("Administrators"))
+            if (UserInfo.UserIsInRole(UserInfo.AdministratorsRole))
             {
                 loginPanel.Text += " - Administrator";
                 return;

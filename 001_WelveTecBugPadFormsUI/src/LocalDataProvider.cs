@@ -480,8 +480,7 @@ namespace WelveTec.BugPadFormsUI
 			// " is added if the generated SQL has none, else the filter is joined with AND.
 			// Example: "... FROM WorkItem WHERE Status = 1" gains " AND  WorkItem.FolderID =
 			// '...'".
-			Guid realParentID = Guid.Empty;
-			if ( !realParentID.Equals( parentFolderID ) )
+			if ( !Guid.Empty.Equals( parentFolderID ) )
 			{
 				if ( query.IndexOf( " WHERE " ) < 0 )
 				{
@@ -2254,7 +2253,7 @@ namespace WelveTec.BugPadFormsUI
                                 // synchronize too.
                                 query = "SELECT COUNT(1) FROM WorkItem WHERE WorkItemID = '"
                                       + ( (Guid) row[ "DeletedID" ] ).ToString() + "'";
-                                string query2 = "SELECT COUNT(1) FROM SearchFolder WHERE Owner IS NOT NULL " +
+                                string searchFolderQuery = "SELECT COUNT(1) FROM SearchFolder WHERE Owner IS NOT NULL " +
                                                 "AND SearchFolderID = '" + ((Guid) row[ "DeletedID" ]).ToString() 
                                                 + "'";
                                 // Both counts run on the master. A deletion survives only when its
@@ -2262,7 +2261,7 @@ namespace WelveTec.BugPadFormsUI
                                 // Any other id, including one already gone from the master, is
                                 // reported in the conflict list and dropped.
                                 if (( (int) ExecuteScalar( query ) ) == 0 
-                                 && ( (int) ExecuteScalar( query2 ) ) == 0)
+                                 && ( (int) ExecuteScalar( searchFolderQuery ) ) == 0)
                                 {
                                     conflictedWorkItemGuids.Add( row[ "DeletedID" ] );
                                     table.Rows.Remove( row );

@@ -96,7 +96,7 @@ namespace WelveTec.BugPadFormsUI
 			InitializeComponent();
 
 			// remove tabs if not an administrator
-			if (LocalDataProvider.Instance.Offline || !UserInfo.UserIsInRole("Administrators"))
+			if (LocalDataProvider.Instance.Offline || !UserInfo.UserIsInRole(UserInfo.AdministratorsRole))
 			{
 				// Only the page named userTabPage is kept, so these users can set only the
 				// synchronization policy.
@@ -108,15 +108,15 @@ namespace WelveTec.BugPadFormsUI
 			}
 
 			// only allow the user to select the images that are loaded
-			string[] ic = new string[BugPadMainForm.MainForm.WorkItemImages.Images.Count];
+			string[] imageItems = new string[BugPadMainForm.MainForm.WorkItemImages.Images.Count];
 			// One placeholder string per loaded image ("Item 0", "Item 1", ...). The owner-draw
 			// handler paints the image at the item's index instead of this text, so the item count
 			// must match the image count.
 			for (int listIndex = 0; listIndex < BugPadMainForm.MainForm.WorkItemImages.Images.Count; listIndex++)
 			{
-				ic[listIndex] = "Item " + listIndex.ToString();
+				imageItems[listIndex] = "Item " + listIndex.ToString();
 			}
-			imageComboBox.Items.AddRange(ic);
+			imageComboBox.Items.AddRange(imageItems);
 			imageComboBox.DrawMode = DrawMode.OwnerDrawFixed;
 			// Each row is one pixel taller than the images, so 16-pixel images give 17-pixel rows.
 			// The drop-down shows every image without scrolling.
@@ -132,7 +132,7 @@ namespace WelveTec.BugPadFormsUI
 			listItemsListView.AfterLabelEdit += new LabelEditEventHandler(listItemsListView_AfterLabelEdit);
 			// The control accepts 0 to 10,000,000 (designer Maximum, default Minimum), so a stored
 			// size outside that range throws here.
-			attachmentSizeNumericUpDown.Value = (decimal)Preferences.Instance.MaxAttachmentSize;
+			attachmentSizeNumericUpDown.Value = Preferences.Instance.MaxAttachmentSize;
 			domainNameCheckBox.Checked = Preferences.Instance.IncludeDomainInUserNames;
 			editableIdCheckBox.Checked = Preferences.Instance.WorkItemNoEditable;
 			// At most one button matches the stored policy. If none matches, none is checked, and

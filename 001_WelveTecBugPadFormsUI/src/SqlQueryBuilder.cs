@@ -552,11 +552,11 @@ namespace WelveTec.BugPadFormsUI
                     // The outer entity table gets an alias made of its name plus a fixed suffix,
                     // and references to the entity in the subquery's joins are rewritten to that
                     // alias below.
-                    string wholePath = dataValue.EntityName + "_91";
+                    string entityAlias = dataValue.EntityName + "_91";
                     // For entity Projects this starts as " FROM Projects AS Projects_91 ". Joins
                     // needed for the collection path and field are appended to this local text,
                     // not to the shared _fromClause.
-                    string from = " FROM " + dataValue.EntityName + " AS " + wholePath + " ";
+                    string from = " FROM " + dataValue.EntityName + " AS " + entityAlias + " ";
                     
                     // Convert the path in our data value to its SQL equivalent
                     string path = GetSqlForPath(dataValue.EntityName, dataValue.Path + "." + pathData.Path, ref from);
@@ -674,12 +674,12 @@ namespace WelveTec.BugPadFormsUI
                     // before a dot, is rewritten to the alias in the FROM text, so the joins start
                     // at the aliased copy. The WHERE text keeps the entity's own name, which refers
                     // to the outer query's row and so ties the subquery to it.
-                    from = from.Replace(" " + dataValue.EntityName + " ", " " + wholePath + " ");
-                    from = from.Replace(" " + dataValue.EntityName + ".", " " + wholePath + ".");
+                    from = from.Replace(" " + dataValue.EntityName + " ", " " + entityAlias + " ");
+                    from = from.Replace(" " + dataValue.EntityName + ".", " " + entityAlias + ".");
                     // The replacement above also renamed the table itself, turning "Projects AS
                     // Projects_91" into "Projects_91 AS Projects_91"; this line turns it back so
                     // the alias still refers to the real table.
-                    from = from.Replace(" " + wholePath + " AS ", " " + dataValue.EntityName + " AS ");
+                    from = from.Replace(" " + entityAlias + " AS ", " " + dataValue.EntityName + " AS ");
                     
                     // Traced for Sum over entity Projects, path Bugs and field Hours: " (SELECT
                     // SUM(Bugs.Hours)  FROM Projects AS Projects_91 LEFT JOIN Bugs ON
@@ -825,17 +825,17 @@ namespace WelveTec.BugPadFormsUI
                         }
                     }
 
-                    string toEntityUnique = toEntity;
+                    string previousToEntity = toEntity;
                     if(uniqueValue > 2)
                     {
-                        toEntityUnique = toEntity + (uniqueValue - 2).ToString();
+                        previousToEntity = toEntity + (uniqueValue - 2).ToString();
                     }
 
                     if (table != null)
                     {
                         foreach (DataColumn column in table.PrimaryKey)
                         {
-                            additionalClause += " AND " + toEntityUnique + "." + column.ColumnName + " = " + uniqueToEntity + "." + column.ColumnName + " ";
+                            additionalClause += " AND " + previousToEntity + "." + column.ColumnName + " = " + uniqueToEntity + "." + column.ColumnName + " ";
                         }
                     }
                 }
@@ -886,13 +886,13 @@ namespace WelveTec.BugPadFormsUI
                 }
             }
 
-            string str = clause.ToString();
+            string joinClause = clause.ToString();
 
             // The join is appended only if identical text isn't already in the FROM clause; the
             // duplicate-row pairing is appended or skipped together with it.
-            if (fromClause.IndexOf(str) < 0)
+            if (fromClause.IndexOf(joinClause) < 0)
             {
-                fromClause = fromClause + " " + str + additionalClause;
+                fromClause = fromClause + " " + joinClause + additionalClause;
             }
 
             // Callers use this name, plain or aliased, to qualify the next hop or the final
